@@ -1,0 +1,13 @@
+namespace TORDABEX.Common.Definitions.Enums
+{
+	public enum LicenseStatus
+	{
+		/// <summary>
+		/// Unknown is 0, so it is the default status.
+		/// </summary>
+		Unknown,
+		Error,
+		Valid,
+		Invalid
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace TORDABEX.Common.Entities
+{
+    public class Guidable
+    {
+        public Guid Id = Guid.NewGuid();
+    }
+}
