@@ -248,6 +248,66 @@ namespace TORDABEX.Utils.Log
             }
         }
 
+        /// <summary>
+        /// Warnings reach the host log as non-errors, log4net at warning level and the event log
+        /// as a warning entry.
+        /// </summary>
+        public static void LogWarning(System.Type source, string message)
+        {
+            if (_logInMilestone)
+            {
+                try
+                {
+                    if (_milestonLogMethod == null)
+                    {
+                        LogException(typeof(Logger), new System.Exception("Can't log into Milestone, it isn't initialized"), true);
+                    }
+                    else
+                    {
+                        _milestonLogMethod(false, WHERE, (source.ToString() + " - " + message));
+                    }
+                }
+                catch (System.Exception e)
+                {
+                    LogException(
+                            typeof(Logger),
+                            $"Error in LogWarning(source={source},message{message})",
+                            e);
+                }
+            }
+
+            try
+            {
+                var logger = GetLog4netLogger(source);
+                logger.Warn(message);
+            }
+            catch (System.Exception e)
+            {
+                LogException(
+                        typeof(Logger),
+                        $"Error in LogWarning(source={source},message{message})",
+                        e);
+            }
+
+            if (_logInEventViewer)
+            {
+                try
+                {
+                    var eventLog = GetEventLog(source);
+                    eventLog.WriteEntry(
+                            message,
+                            EventLogEntryType.Warning);
+                }
+                catch (System.Exception e)
+                {
+                    LogException(
+                            typeof(Logger),
+                            $"Error in LogWarning(source={source},message{message})",
+                            e);
+                }
+            }
+        }
+
         public static void LogError(System.Type source, string message)
         {
             if (_logInMilestone)
