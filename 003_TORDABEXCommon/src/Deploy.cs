@@ -5,7 +5,7 @@ using System.Linq;
 
 using TORDABEX.Common.Entities;
 using TORDABEX.Common.Entities.Users;
-using TORDABEX.Utils;
+using TORDABEX.Utils.Log;
 
 namespace TORDABEX.Common
 {

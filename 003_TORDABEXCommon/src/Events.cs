@@ -1,6 +1,7 @@
 namespace TORDABEX.Common
 {
     using TORDABEX.Common.Entities;
+    using Notifications = TORDABEX.Common.Entities.Notifications;
     using System;
     using System.Collections.Generic;
     using System.Data;
@@ -97,7 +98,7 @@ namespace TORDABEX.Common
     /// </summary>
     public class Literals : Fileable<Literal>
     {
-        public static readonly CultureInfo English = CultureInfo.GetCultureInfo("en-EN");
+        public static readonly CultureInfo English = CultureInfo.GetCultureInfo("en-GB");
         public static readonly CultureInfo Español = CultureInfo.GetCultureInfo("es-ES");
         public static readonly CultureInfo French = CultureInfo.GetCultureInfo("fr-FR");
         public static readonly CultureInfo Euskara = CultureInfo.GetCultureInfo("eu-ES");

@@ -2,7 +2,7 @@ using Microsoft.TeamFoundation.Client;
 using Microsoft.TeamFoundation.VersionControl.Client;
 using Microsoft.VisualStudio.Services.Common;
 using TORDABEX;
-using TORDABEX.Utils;
+using TORDABEX.Utils.Log;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,7 +1,5 @@
 using Newtonsoft.Json;
 using TORDABEX.Common.Configuration.Attributes;
-using TORDABEX.Common.Controllers.Managers;
-using TORDABEX.Common.Managers.InputChannel;
 using TORDABEX.Common.Definitions;
 using TORDABEX.Common.Entities.Notifications;
 using System;
@@ -14,7 +12,6 @@ using TORDABEX.Common.Configuration.RemoteConfiguration;
 using System.Windows.Forms;
 using TORDABEX.Utils;
 using MilestoneAMS.Definitions;
-using TORDABEX.Common.Proxy;
 
 namespace TORDABEX.Common.Configuration
 {

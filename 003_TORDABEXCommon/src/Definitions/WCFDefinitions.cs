@@ -6,8 +6,7 @@ using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.Text;
 using System.Xml;
-using TORDABEX.Utils;
-using MS = Microsoft.VisualStudio.Services.Common;
+using TORDABEX.Utils.Log;
 
 namespace TORDABEX.Common.Definitions
 {

@@ -191,7 +191,7 @@ namespace TORDABEX.Common.Entities
                 {
                     this.Add(head, new Archetype());
                 }
-                this.SetByPath(path.Substring(head.Length + 1), item);
+                ((Archetype)this[head]).SetByPath(path.Substring(head.Length + 1), item);
                 return;
             }
             if (ContainsKey(path))

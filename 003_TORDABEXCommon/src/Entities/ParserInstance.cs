@@ -1,6 +1,5 @@
 using Microsoft.CSharp.RuntimeBinder;
 using Newtonsoft.Json;
-using TORDABEX.Common.Administration;
 using System;
 using System.Collections.Generic;
 using System.Linq;

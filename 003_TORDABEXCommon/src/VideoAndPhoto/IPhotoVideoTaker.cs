@@ -46,7 +46,8 @@ namespace TORDABEX.Common.VideoAndPhoto
         /// <param name="videoFileName">Video Filename</param>
         /// <param name="videoFullName">Video Full Name</param>
         /// <param name="videoExportFileType"></param>
+        /// <param name="finishedCallback">Called once the video file is written</param>
         /// <returns></returns>
-        bool CreateVideo(AlarmNotification alarmNotification, string path, string videoFileName, string videoFullName, Definitions.FILE_TYPE videoExportFileType);
+        bool CreateVideo(AlarmNotification alarmNotification, string path, string videoFileName, string videoFullName, Definitions.FILE_TYPE videoExportFileType, Action<AlarmNotification> finishedCallback);
     }
 }

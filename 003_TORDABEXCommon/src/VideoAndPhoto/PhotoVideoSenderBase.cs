@@ -9,6 +9,7 @@ using TORDABEX.Utils.Configuration;
 using TORDABEX.Common.Definitions;
 using TORDABEX.Common.Interfaces.Communication;
 using TORDABEX.Common.Entities.Notifications;
+using TORDABEX.Common.Entities.PhotoVideo;
 using TORDABEX.Utils;
 
 namespace TORDABEX.Common.VideoAndPhoto
@@ -506,7 +507,7 @@ namespace TORDABEX.Common.VideoAndPhoto
         /// </summary>
         protected virtual void LogDebug(string message)
         {
-            Utils.Logger.LogDebug(GetType(), message);
+            Utils.Log.Logger.LogDebug(GetType(), message);
         }
 
         /// <summary>
@@ -514,7 +515,7 @@ namespace TORDABEX.Common.VideoAndPhoto
         /// </summary>
         protected virtual void LogInfo(string message)
         {
-            Utils.Logger.LogInfo(GetType(), message);
+            Utils.Log.Logger.LogInfo(GetType(), message);
         }
 
         /// <summary>
@@ -523,7 +524,7 @@ namespace TORDABEX.Common.VideoAndPhoto
         /// <param name="message">Error message.</param>
         protected virtual void LogError(string message)
         {
-            Utils.Logger.LogError(GetType(), message);
+            Utils.Log.Logger.LogError(GetType(), message);
         }
 
         /// <summary>
@@ -543,7 +544,7 @@ namespace TORDABEX.Common.VideoAndPhoto
             {
                 fulMessage = string.Format("{0} - {1}: {2}", message, ex.GetType(), ex.Message);
             }
-            Utils.Logger.LogException(GetType(), fulMessage, ex, true);
+            Utils.Log.Logger.LogException(GetType(), fulMessage, ex);
         }
         #endregion
 

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
-using Utils.HttpServer.Responses;
 
 namespace TORDABEX.Common.Entities.Detached
 {
@@ -341,17 +340,14 @@ namespace TORDABEX.Common.Entities.Detached
             
             if (Name == name) return this;
 
-            // Returns the direct child whose branch contains the target, not the target itself,
-            // when the match is deeper than one level.
+            // Returns the target itself, however deep in a child's branch it is found.
             var cm = Commitings
-                .Where(c => c.Me.FindAction(name, stack) != null)
+                .Select(c => c.Me.FindAction(name, stack))
+                .Where(a => a != null)
                 .FirstOrDefault()
                 ;
 
-            if (cm == null)
-                return null;
-            else
-                return cm.Me;
+            return cm;
         }
     }
 

@@ -8,7 +8,6 @@ using System.Security.Claims;
 using Collection = Newtonsoft.Json.JsonObjectAttribute;
 using FieldName = Newtonsoft.Json.JsonPropertyAttribute;
 using System.IO;
-using Utils.HttpServer.Responses;
 
 namespace TORDABEX.Common.Entities.Notifications
 {

@@ -50,7 +50,7 @@ namespace TORDABEX.Common.Entities.Presentation
             {
                 foreach(var error in (List<string>)result["ERRORS"])
                 {
-                    Utils.Logger.LogWarning(GetType(), error);
+                    Utils.Log.Logger.LogWarning(GetType(), error);
                 }
             }
 
