@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.IO;
 using System.Linq;
 
 using TORDABEX.Common.Entities;
@@ -340,6 +342,57 @@ namespace TORDABEX.Common
         public static Generic LogIn(User myuser, Func<Generic, Generic> OnLog)
         {
             return LogIn(myuser.Name, myuser.Password, OnLog);
+        }
+
+        /// <summary>
+        /// Default routine for a ".json" route: writes the data instance there.
+        /// </summary>
+        public static Generic UpsertJsonFile(Generic input)
+        {
+            File.WriteAllText(RouteOf(input), ((Generic)input["data"]).ToJson());
+            return new Generic().Add("result", true);
+        }
+
+        /// <summary>
+        /// Default routine for a ".cs" route: writes the snippet in the instance's "code" there and
+        /// loads it.
+        /// </summary>
+        public static Generic UpsertSnipet(Generic input)
+        {
+            string route = RouteOf(input);
+            File.WriteAllText(route, (string)((Generic)input["data"])["code"]);
+            Globals.LoadSnippetsFromFile(route);
+            return new Generic().Add("result", Globals.Snippets.ContainsValue(Path.GetFullPath(route)));
+        }
+
+        /// <summary>
+        /// Default routine for a ".sql" route: runs the instance's "sql", as given, against the
+        /// parser's connection string.
+        /// </summary>
+        public static Generic UpsertSQL(Generic input)
+        {
+            ParserInstance parser = (ParserInstance)input["parser"];
+            using (SqlConnection connection = new SqlConnection(parser.ConnectionString))
+            using (SqlCommand command = new SqlCommand((string)((Generic)input["data"])["sql"], connection))
+            {
+                connection.Open();
+                command.ExecuteNonQuery();
+            }
+            return new Generic().Add("result", true);
+        }
+
+        /// <summary>
+        /// The parser's folder and route, with each @parameter replaced by its value; the folder is
+        /// created when missing.
+        /// </summary>
+        private static string RouteOf(Generic input)
+        {
+            ParserInstance parser = (ParserInstance)input["parser"];
+            string route = Path.Combine(parser.ConnectionString ?? "", parser.RoutePath);
+            foreach (var p in (Generic)input["parameters"])
+                route = route.Replace("@" + p.Key, p.Value?.ToString());
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(route)));
+            return route;
         }
     }
 }

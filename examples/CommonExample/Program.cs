@@ -8,13 +8,15 @@ using System.Threading;
 using TORDABEX;
 using TORDABEX.Common;
 using TORDABEX.Common.Entities;
+using TORDABEX.Common.Entities.Users;
 
 namespace CommonExample
 {
     /// <summary>
     /// A parser snippet reads zones.json and another writes it back; a Communicator on
     /// 127.0.0.1 answers a known input; a file is committed and read back through the TFS
-    /// replacement, whose server is a temporary folder.
+    /// replacement, whose server is a temporary folder; with the setting Deployer, the data
+    /// instances of the deployer are synchronised.
     /// </summary>
     public class Program
     {
@@ -56,6 +58,14 @@ namespace CommonExample
             var tfs = TFS.Connect("file://" + tfsServer, "builder", "secret");
             Console.WriteLine("Committed: " + TFS.Commit(tfs, "Config/zones.json", File.ReadAllText(".\\zones.json"), "Example commit"));
             Console.WriteLine("Read back from " + tfsServer + ": " + TFS.GetContent(tfs, "Config/zones.json"));
+
+            // With the deployer stand-in running and the setting Deployer pointing at it, each
+            // changed data instance is written to its parser's route.
+            if (Globals.MySetting("Deployer") != null)
+            {
+                Console.WriteLine("Checking data instances: " + Deploy.CheckData(new User { Name = "example", UserName = "example", Password = "example" }, Globals.MyId));
+                Thread.Sleep(5000);
+            }
         }
 
         private static int FreePort()
