@@ -336,7 +336,7 @@ namespace TORDABEX.DetNovMonitor.Background
                 // Interval is in seconds and defaults to 5 when unset; a non-numeric setting
                 // throws on each read, which Run catches and logs, so polling repeats on every
                 // pass.
-                var sValue = Globals.GetSetting("interval");
+                var sValue = Globals.MySetting("interval");
                 if (string.IsNullOrEmpty(sValue))
                     return 5;
                 else

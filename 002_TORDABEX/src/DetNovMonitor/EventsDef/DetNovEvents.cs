@@ -1,0 +1,55 @@
+namespace TORDABEX.DetNovMonitor.EventsDef
+{
+    /// <summary>
+    /// Events of a DetNov panel; 0 is no event.
+    /// </summary>
+    public enum DetNovEvents
+    {
+        ExpansionDisconnected = 1,
+        ExpansionConnectedRelay,
+        ExpansionConnectedSounder,
+        ExpansionConnectedInput,
+        ZoneShortCircuit,
+        ZoneMCPAlarm,
+        ZoneDetectorAlarm,
+        ZoneIdle,
+        ZoneOpenCircuit,
+        ZoneRearm,
+        ZoneDisabled,
+        ZoneShortCircuitTestMode,
+        ZoneMCPAlarmTestMode,
+        ZoneDetectorAlarmTestMode,
+        ZoneOpenCircuitTestMode,
+        ZoneRearmTestMode,
+        SounderOpenCircuit,
+        SounderIdle,
+        SounderShortCircuit,
+        SounderOn,
+        SounderDisconnected,
+        SounderOpenCircuitDelayed,
+        SounderShortCircuitDelayed,
+        SounderOnDelayed,
+        SounderOpenCircuitActivated,
+        SounderShortCircuitActivated,
+        SounderOnActivated,
+        SounderOpenCircuitMuted,
+        SounderShortCircuitMuted,
+        SounderOnMuted,
+        AuxiliarInputDeactivated,
+        AuxiliarInputActivated,
+        FaultRelayIdle,
+        FaultRelayFault,
+        AlarmRelayIdle,
+        AlarmRelayFault,
+        MainSupplyFault,
+        Fuse24VBroken,
+        SystemVoltageFailure,
+        BatteryFailure,
+        BatteryCableFail,
+        LowBattery,
+        DeviceDisconnected,
+        EverythingOK,
+        DeviceMutted,
+        DeviceReset
+    }
+}
