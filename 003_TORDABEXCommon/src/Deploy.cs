@@ -341,7 +341,7 @@ namespace TORDABEX.Common
 
         public static Generic LogIn(User myuser, Func<Generic, Generic> OnLog)
         {
-            return LogIn(myuser.Name, myuser.Password, OnLog);
+            return LogIn(myuser.UserName, myuser.Password, OnLog);
         }
 
         /// <summary>

@@ -33,9 +33,7 @@ namespace TORDABEX.Common
         {
             foreach (string t in tags)
             {
-                // Replace also removes the tag where it appears inside a longer tag. Only one pass
-                // of double-space collapsing is done per tag.
-                source = source.Replace(t.Trim(), "").Replace("  ", " ").Trim();
+                source = string.Join(" ", source.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Where(s => s != t.Trim()));
             }
             return source;
         }
@@ -118,10 +116,8 @@ namespace TORDABEX.Common
         }
         public void Set(string keybase, CultureInfo culture, string value)
         {
-            // The match uses the current culture rather than the culture argument and is
-            // case-sensitive on the key, so a value for another culture can overwrite the
-            // current-culture entry.
-            Literal lit = Items.Where(q => q.Culture.Name == CultureInfo.CurrentCulture.Name && q.KeyBase == keybase).FirstOrDefault();
+            // The match is case-sensitive on the key.
+            Literal lit = Items.Where(q => q.Culture.Name == culture.Name && q.KeyBase == keybase).FirstOrDefault();
             if (lit != null)
                 lit.Value = value;
             else

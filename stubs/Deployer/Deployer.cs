@@ -4,7 +4,7 @@
 //   instances/<id>.json  the data instance itself
 //   parameters.json      the client's parameters (optional)
 // Routes (POST; parameters in the query or as a form):
-//   home/logme               {"datas":[{"id","hash","alias"}]}, hash of the instance file's text
+//   home/logme               {"datas":[{"id","hash","alias"}]}, hash of the instance file's text; keeps the webuser as LastLogin
 //   home/getmyparameters     parameters.json, or {}
 //   home/getdataparser?id=   parsers/<id>.json
 //   home/getdatainstance?id= instances/<id>.json
@@ -27,6 +27,11 @@ namespace Deployer
     {
         private readonly HttpListener _listener = new HttpListener();
         private readonly string _folder;
+
+        /// <summary>
+        /// The webuser of the last home/logme request.
+        /// </summary>
+        public string LastLogin { get; private set; }
 
         public DeployerServer(int port, string folder)
         {
@@ -98,6 +103,7 @@ namespace Deployer
             switch (route)
             {
                 case "home/logme":
+                    LastLogin = form["webuser"];
                     return new JObject(new JProperty("datas", new JArray(Directory.GetFiles(Path.Combine(_folder, "parsers"), "*.json").Select(Instance)))).ToString();
                 case "home/getmyparameters":
                     string parameters = Path.Combine(_folder, "parameters.json");

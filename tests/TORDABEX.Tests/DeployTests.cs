@@ -17,7 +17,7 @@ namespace TORDABEX.Tests
         private readonly string _target = TestSupport.NewFolder();
         private readonly DeployerServer _deployer;
         private readonly Setting _setting;
-        private readonly User _bot = new User { Name = "bot", UserName = "bot", Password = "secret" };
+        private readonly User _bot = new User { Name = "Ana", UserName = "bot", Password = "secret" };
 
         public DeployTests()
         {
@@ -103,8 +103,9 @@ public static class DeployRoutines
         {
             Guid zones = Publish("Zones", "zones.json", "{}");
 
-            Generic logged = Deploy.LogIn("bot", "secret", answer => answer);
+            Generic logged = Deploy.LogIn(_bot, answer => answer);
             Assert.Contains(zones.ToString("N"), (string)logged["response"]);
+            Assert.Equal("bot", _deployer.LastLogin);
 
             Generic mine = Deploy.MyInstances("bot", "secret", Guid.NewGuid());
             Assert.Equal(zones.ToString("N"), ((Generic)mine["Zones"])["id"]);

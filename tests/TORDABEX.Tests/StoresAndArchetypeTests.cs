@@ -22,19 +22,29 @@ namespace TORDABEX.Tests
         }
 
         [Fact]
-        public void LiteralsAreCreatedSavedAndReadBackInTheCurrentCulture()
+        public void LiteralsAreSetPerCultureSavedAndReadBackInTheCurrentCulture()
         {
             string file = Path.Combine(TestSupport.NewFolder(), "literales.json");
             var literals = new Literals(file);
             Assert.Equal("[]", File.ReadAllText(file));
+            CultureInfo current = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = Literals.Español;
+            try
+            {
+                literals.Set("Sounder", Literals.Español, "Sirena");
+                literals.Set("Sounder", Literals.English, "Sounder (en)");
+                literals.Save();
 
-            literals.Set("Zona", CultureInfo.CurrentCulture, "Zone");
-            literals.Save();
-
-            var reloaded = new Literals(file);
-            Assert.Equal("Zone", reloaded.Get("ZONA"));
-            Assert.Equal("Sirena", reloaded.Get("Sirena"));
-            Assert.Equal("Sirena", My.Literal.Get("Sirena"));
+                var reloaded = new Literals(file);
+                Assert.Equal("Sirena", reloaded.Get("SOUNDER"));
+                Assert.Equal(new[] { "es-ES", "en-GB" }, reloaded.Items.Select(l => l.Culture.Name));
+                Assert.Equal("Zona", reloaded.Get("Zona"));
+                Assert.Equal("Zona", My.Literal.Get("Zona"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = current;
+            }
         }
 
         [Fact]
@@ -62,6 +72,7 @@ namespace TORDABEX.Tests
             string tags = Tags.Set(Tags.AlarmNew, Tags.BotWorks, Tags.AlarmUnattended);
             Assert.Equal("AlarmNew BotWorks Unattended", tags);
             Assert.Equal("AlarmNew Unattended", Tags.Remove(tags, Tags.BotWorks));
+            Assert.Equal("videorender", Tags.Remove("render videorender", "render"));
             Assert.Equal("NewSilenced", Tags.AlarmSilenced);
         }
 
@@ -75,10 +86,11 @@ namespace TORDABEX.Tests
             Assert.IsType<Archetype>(((List<dynamic>)panel["zones"])[0]);
             Assert.Equal("fallback", panel.Get("missing", "fallback"));
 
-            var plain = new Archetype("{\"name\":\"P1\",\"site\":{\"city\":\"Bilbao\"}}");
-            var again = new Archetype(plain.AsJson);
-            Assert.True(again.Matches(plain));
+            var again = new Archetype(panel.AsJson);
+            Assert.True(again.Matches(new Archetype("{\"name\":\"P1\",\"site\":{\"city\":\"Bilbao\"}}")));
             Assert.Equal("Bilbao", (string)((Archetype)again["site"])["city"]);
+            Assert.Equal(2L, (long)((Archetype)((List<dynamic>)again["zones"])[1])["n"]);
+            Assert.Equal(new List<dynamic> { 3L, 4L }, (List<dynamic>)again["codes"]);
         }
 
         [Fact]

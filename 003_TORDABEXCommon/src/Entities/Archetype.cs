@@ -241,6 +241,10 @@ namespace TORDABEX.Common.Entities
                     {
                         rv.Add(new JProperty(kv.Key, ((List<Archetype>)kv.Value).Select(s => JsonObjected(s)).ToList()));
                     }
+                    else if (kv.Value is List<object>)
+                    {
+                        rv.Add(new JProperty(kv.Key, new JArray(((List<object>)kv.Value).Select(s => s is Archetype ? JsonObjected((Archetype)s) : s))));
+                    }
                     else
                     {
                         rv.Add(new JProperty(kv.Key, kv.Value));
