@@ -1,9 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
+
+using Npgsql;
 
 using TORDABEX.Common.Entities;
 using TORDABEX.Common.Entities.Users;
@@ -367,13 +368,13 @@ namespace TORDABEX.Common
 
         /// <summary>
         /// Default routine for a ".sql" route: runs the instance's "sql", as given, against the
-        /// parser's connection string.
+        /// PostgreSQL database of the parser's connection string.
         /// </summary>
         public static Generic UpsertSQL(Generic input)
         {
             ParserInstance parser = (ParserInstance)input["parser"];
-            using (SqlConnection connection = new SqlConnection(parser.ConnectionString))
-            using (SqlCommand command = new SqlCommand((string)((Generic)input["data"])["sql"], connection))
+            using (NpgsqlConnection connection = new NpgsqlConnection(parser.ConnectionString))
+            using (NpgsqlCommand command = new NpgsqlCommand((string)((Generic)input["data"])["sql"], connection))
             {
                 connection.Open();
                 command.ExecuteNonQuery();
