@@ -22,7 +22,8 @@ namespace TORDABEX.Utils.Log
         private const int MAX_CHARACTERS_ALLOWED_IN_EVENTLOG = 32765;
 
         /// <summary>
-        /// Both caches are static and shared by all callers in the process.
+        /// Both caches are static and shared by all callers in the process; each is locked while it
+        /// is read or filled.
         /// </summary>
         private static readonly Dictionary<string, EventLog> _eventLogs = new Dictionary<string, EventLog>();
         private static readonly Dictionary<string, ILog> _log4netLogs = new Dictionary<string, ILog>();
@@ -73,9 +74,12 @@ namespace TORDABEX.Utils.Log
             foreach (System.Type type in types)
             {
                 var log = LogManager.GetLogger(type);
-                if (!_log4netLogs.ContainsKey(type.Name))
+                lock (_log4netLogs)
                 {
-                    _log4netLogs.Add(type.Name, log);
+                    if (!_log4netLogs.ContainsKey(type.Name))
+                    {
+                        _log4netLogs.Add(type.Name, log);
+                    }
                 }
             }
         }
@@ -91,9 +95,12 @@ namespace TORDABEX.Utils.Log
             foreach (string name in names)
             {
                 var log = LogManager.GetLogger(logRepo.Name, name);
-                if (!_log4netLogs.ContainsKey(name))
+                lock (_log4netLogs)
                 {
-                    _log4netLogs.Add(name, log);
+                    if (!_log4netLogs.ContainsKey(name))
+                    {
+                        _log4netLogs.Add(name, log);
+                    }
                 }
             }
         }
@@ -105,19 +112,22 @@ namespace TORDABEX.Utils.Log
         /// </summary>
         private static EventLog GetEventLog(System.Type source)
         {
-            if (_eventLogs.ContainsKey(source.Name))
+            lock (_eventLogs)
             {
-                return _eventLogs[source.Name];
+                if (_eventLogs.ContainsKey(source.Name))
+                {
+                    return _eventLogs[source.Name];
+                }
+                if (!EventLog.SourceExists(source.Name))
+                {
+                    EventLog.CreateEventSource(source.Name, EVENT_LOG_NAME);
+                }
+                EventLog eventLog = new EventLog();
+                eventLog.Source = source.Name;
+                eventLog.Log = EVENT_LOG_NAME;
+                _eventLogs.Add(source.Name, eventLog);
+                return eventLog;
             }
-            if (!EventLog.SourceExists(source.Name))
-            {
-                EventLog.CreateEventSource(source.Name, EVENT_LOG_NAME);
-            }
-            EventLog eventLog = new EventLog();
-            eventLog.Source = source.Name;
-            eventLog.Log = EVENT_LOG_NAME;
-            _eventLogs.Add(source.Name, eventLog);
-            return eventLog;
         }
 
         /// <summary>
@@ -126,12 +136,15 @@ namespace TORDABEX.Utils.Log
         /// </summary>
         private static ILog GetLog4netLogger(System.Type type)
         {
-            if (!_log4netLogs.ContainsKey(type.Name))
+            lock (_log4netLogs)
             {
-                var logger = LogManager.GetLogger(type);
-                _log4netLogs.Add(type.Name, logger);
+                if (!_log4netLogs.ContainsKey(type.Name))
+                {
+                    var logger = LogManager.GetLogger(type);
+                    _log4netLogs.Add(type.Name, logger);
+                }
+                return _log4netLogs[type.Name];
             }
-            return _log4netLogs[type.Name];
         }
 
         /// <summary>
@@ -224,10 +237,10 @@ namespace TORDABEX.Utils.Log
                 {
                     // Split the message into chunks of at most MAX_CHARACTERS_ALLOWED_IN_EVENTLOG
                     // characters, one event entry each. For example, a 70000-character message
-                    // gives 70000 / 32765 + 1 = 3 passes, with chunks of 32765, 32765 and 2470
-                    // characters. Only LogInfo splits; the other methods write the whole message
-                    // as one entry.
-                    for (int index = 0; index < ((message.Length / MAX_CHARACTERS_ALLOWED_IN_EVENTLOG) + 1); index++)
+                    // gives (70000 - 1) / 32765 + 1 = 3 passes, with chunks of 32765, 32765 and
+                    // 2470 characters; an empty message still gives one empty entry. Only LogInfo
+                    // splits; the other methods write the whole message as one entry.
+                    for (int index = 0; index < ((System.Math.Max(message.Length - 1, 0) / MAX_CHARACTERS_ALLOWED_IN_EVENTLOG) + 1); index++)
                     {
                         string messageSubstring = message.Substring(
                                 index * MAX_CHARACTERS_ALLOWED_IN_EVENTLOG,

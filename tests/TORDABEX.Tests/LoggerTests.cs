@@ -84,6 +84,22 @@ namespace TORDABEX.Tests
         }
 
         [Fact]
+        public void ThreadsLoggingForNewTypesAtOnceLoseNoMessage()
+        {
+            Logger.LogInMilestone(false, null);
+            Type[] types = typeof(object).Assembly.GetExportedTypes().GroupBy(t => t.Name).Select(g => g.First()).Take(400).ToArray();
+
+            foreach (Type type in types)
+            {
+                System.Threading.Tasks.Parallel.For(0, 4, i => Logger.LogDebug(type, "concurrent"));
+            }
+
+            LoggingEvent[] events = _memory.GetEvents();
+            Assert.All(events, e => Assert.Equal(Level.Debug, e.Level));
+            Assert.Equal(types.Length * 4, events.Length);
+        }
+
+        [Fact]
         public void TheEventLogIsWrittenOnlyWhenSwitchedOn()
         {
             string store = Path.Combine(Path.GetTempPath(), "tordabex-eventlog-" + Guid.NewGuid().ToString("N"));
