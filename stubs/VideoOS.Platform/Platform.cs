@@ -124,6 +124,11 @@ namespace VideoOS.Platform
             return registration;
         }
 
+        public void UnRegisterReceiver(object registration)
+        {
+            _receivers.Remove((KeyValuePair<MessageIdFilter, MessageReceiver>)registration);
+        }
+
         /// <summary>
         /// Records the message and hands it to each receiver registered for its id.
         /// </summary>

@@ -172,12 +172,20 @@ namespace TORDABEX.Tests
         }
 
         [Fact]
-        public void AnUnreachableOrDisabledPanelIsSkipped()
+        public void AnUnreachableDisabledOrUnknownModelPanelIsSkipped()
         {
-            Panel("Panel gone", TestSupport.FreePort());
-            Panel("Panel off", int.Parse(_panelItem.Properties[DetNovSettingsKey.Port])).Enabled = false;
+            int port = TestSupport.FreePort();
+            using (var unknownModel = new PanelServer(port))
+            {
+                unknownModel.Set(0, 7, 0);
+                Configuration.Instance.Clear();
+                Panel("Panel unknown", port);
+                Configuration.Instance.AddItem(_panelItem);
+                Panel("Panel gone", TestSupport.FreePort());
+                Panel("Panel off", int.Parse(_panelItem.Properties[DetNovSettingsKey.Port])).Enabled = false;
 
-            MonitorDetNovBackgroundPlugin.CheckDevices();
+                MonitorDetNovBackgroundPlugin.CheckDevices();
+            }
 
             Assert.Equal(18, Sent(MessageId.Server.NewEventCommand).Count);
             Assert.All(Sent(MessageId.Server.NewEventCommand), e => Assert.StartsWith("Panel A ", e.Message));

@@ -401,11 +401,21 @@ namespace TORDABEX.DetNovMonitor.Background
                     continue;
                 }
 
-                List<ModBusRecord> current = mbc.GetRegisters();
-                // The first register's LeftValue indexes this table to get the highest zone
-                // number; a LeftValue outside 0..6 throws and aborts the whole device loop for
-                // this cycle, as does an empty register list.
-                int ZoneNumber = new int[] { 2, 4, 8, 12, 0, 11, 3 }[current[0].LeftValue];
+                List<ModBusRecord> current;
+                int ZoneNumber;
+                try
+                {
+                    current = mbc.GetRegisters();
+                    // The first register's LeftValue indexes this table to get the highest zone
+                    // number; a LeftValue outside 0..6, an empty register list or a failed read
+                    // skips only this panel.
+                    ZoneNumber = new int[] { 2, 4, 8, 12, 0, 11, 3 }[current[0].LeftValue];
+                }
+                catch (Exception e)
+                {
+                    EnvironmentManager.Instance.Log(true, LOCATION, $"Registers of {IT.Name}@{ipaddr}:{portscan} not read: {e.Message}");
+                    continue;
+                }
 
                 if (RecordsOf.ContainsKey(IT.FQID.ObjectId.ToString()) == false)
                 {
@@ -501,6 +511,11 @@ namespace TORDABEX.DetNovMonitor.Background
                 Logger.LogError(e.GetType(), e.Message + Environment.NewLine + e.StackTrace);
             }
 
+            if (_triggerCommandHandlerObject != null)
+            {
+                EnvironmentManager.Instance.UnRegisterReceiver(_triggerCommandHandlerObject);
+                _triggerCommandHandlerObject = null;
+            }
             _stop = true;
         }
 
