@@ -74,6 +74,10 @@ namespace TORDABEX.Common
 
         private bool continueListening = true;
         private bool skipListening = false;
+        /// <summary>
+        /// The local listening socket; StopListening closes it, which wakes the pending accept.
+        /// </summary>
+        private Socket listener;
         public Communicator()
         {
             
@@ -90,11 +94,12 @@ namespace TORDABEX.Common
         {
             Port = port;
             IP = ip;
-            Input = input;
+            Input = input ?? new Generic();
         }
         public void StopListening()
         {
             continueListening = false;
+            listener?.Close();
             Close(Port);
         }
         /// <summary>
@@ -129,6 +134,7 @@ namespace TORDABEX.Common
                     Socket _handler = new Socket(ipAddress.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
                     _handler.Bind(_endpoint);
                     _handler.Listen(100);
+                    listener = _handler;
 
                     Task.Factory.StartNew(() =>
                     {
@@ -228,6 +234,7 @@ namespace TORDABEX.Common
                     // waits.
                     MainTask.Set();
                     Socket sokHandler = (Socket)ar.AsyncState;
+                    sokHandler.EndConnect(ar);
                     WriteLine($"Connected to {sokHandler.RemoteEndPoint} #{DateTime.Now}");
                     // Port switches to the local port of the connected socket, so Send and Close
                     // then address this socket.
@@ -249,6 +256,7 @@ namespace TORDABEX.Common
                         if (newjob.Data.Count == 0)
                             break;
                     }
+                    Close(Port);
                 }
 			}
 			catch (Exception e)
@@ -292,6 +300,7 @@ namespace TORDABEX.Common
                         if (newjob.Data.Count == 0)
                             break;
                     }
+                    Close(Port);
                 }
 
 
@@ -309,7 +318,7 @@ namespace TORDABEX.Common
         /// <summary>
         /// Receive callback. Each chunk is appended to job.Data and JobCheckIn decides whether the
         /// message is complete; if not, another receive is queued on the same Job. Receiving is set
-        /// on completion, on an error, and when no data arrived.
+        /// on completion, on an error, on a socket closed locally and when no data arrived.
         /// </summary>
         private void RecursiveRead(IAsyncResult ar)
         {
@@ -317,9 +326,12 @@ namespace TORDABEX.Common
             Job job = (Job)ar.AsyncState;// get the job object
             Socket sokHandler = job.Handler;
 
-            // Receiving is not set on this return, so the serving loop stays blocked on WaitOne.
+            // A socket closed locally ends the serving loop like a closed peer.
             if (sokHandler == null || !sokHandler.Connected)
+            {
+                Receiving.Set();
                 return;
+            }
 
             try
             {
@@ -338,7 +350,8 @@ namespace TORDABEX.Common
                 // from earlier reads.
                 job.Data.AddRange(job.Buffer.ToList().GetRange(0, job.BytesRead));
             }
-            if (job.Data.Count == 0)
+            // A read of no bytes is a closed peer: an unfinished message is dropped.
+            if (job.BytesRead == 0)
             {
                 this.Receiving.Set();
                 return;
@@ -416,9 +429,8 @@ namespace TORDABEX.Common
 					Socket sok = null;
                     // An existing socket on Port is reused; otherwise a new outbound connection is
                     // made and registered.
-                    if (Sockets.ContainsKey(Port))
-						sok = Sockets[Port];
-					else
+                    sok = GetSocket(Port);
+					if (sok == null)
 						sok = CreateSocket(IP, Port, timeout);
 					
                     sok?.Send(dataout);
@@ -437,15 +449,14 @@ namespace TORDABEX.Common
         }
         public static Socket CreateSocket(string ip, int port, int timeout = 30000)
         {
-            // Uses the first resolved address only, and the socket is always created as IPv4.
+            // Uses the first resolved address only, with a socket of its address family.
             IPEndPoint remoteEP = new IPEndPoint(Dns.GetHostEntry(ip).AddressList[0], port);
             // Create a TCP/IP  socket.
-            Socket sok = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-            // Registered before Connect, so a failed connect leaves a socket in the map under this
-            // port.
-            AddSocket(port, sok);
+            Socket sok = new Socket(remoteEP.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
             sok.ReceiveTimeout = timeout; sok.SendTimeout = timeout;
             sok.Connect(remoteEP);
+            // Registered once connected, so a failed connect leaves nothing in the map.
+            AddSocket(port, sok);
             return sok;
         }
         public static TcpListener CreateListener(int port)
@@ -469,8 +480,8 @@ namespace TORDABEX.Common
         /// <summary>
         /// Blocking read of a registered socket until the peer closes it or a chunk is exactly
         /// "\r\n". With the default buffer of 1536 bytes, a "\r\n" that arrives together with other
-        /// data in the same chunk does not end the read. Returns null if no socket is registered or
-        /// no bytes arrived.
+        /// data in the same chunk does not end the read. Returns null if no socket is registered, no
+        /// bytes arrived or a receive failed.
         /// </summary>
         public static Transmission ReadSocket(int port, bool close = false, DateTime? opendate = null, int buffersize = 1024*3/2)
         {
@@ -501,12 +512,13 @@ namespace TORDABEX.Common
                     if (retdata == "\r\n")
                         break;
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
-                    // Any receive error, a timeout included, closes the socket and removes it from
-                    // the map.
+                    // Any receive error, a timeout included, closes the socket, removes it from
+                    // the map and returns null: a part of a message is not a transmission.
+                    WriteLine("ERROR: " + e.ToString());
                     Close(port);
-                    break;
+                    return null;
                 }
             }
 
@@ -529,41 +541,54 @@ namespace TORDABEX.Common
         }
         /// <summary>
         /// With replace false, an existing entry is kept and the new socket is dropped without
-        /// being closed.
+        /// being closed; with replace true, the existing socket is closed.
         /// </summary>
         public static void AddSocket(int port, Socket sok, bool replace = true)
         {
-            if (GetSocket(port) != null)
-                if (replace)
-                    Sockets.Remove(port);
-                else
-                    return;
+            lock (Sockets)
+            {
+                if (GetSocket(port) != null)
+                    if (replace)
+                        Close(port);
+                    else
+                        return;
 
-            Sockets.Add(port, sok);
+                Sockets.Add(port, sok);
+            }
         }
         public static Socket GetSocket(int port)
         {
-            if (!Sockets.ContainsKey(port))
-                return null;
+            lock (Sockets)
+            {
+                if (!Sockets.ContainsKey(port))
+                    return null;
 
-            return Sockets[port];
+                return Sockets[port];
+            }
         }
 		public static bool Close(int port)
 		{
             try
 			{
-                if (Sockets.ContainsKey(port))
+                lock (Sockets)
                 {
-                    Socket sok = GetSocket(port);
+                    if (Sockets.ContainsKey(port))
+                    {
+                        Socket sok = GetSocket(port);
 
-                    // If any of these steps throws, the method returns false and the entry stays
-                    // in the map.
-                    sok.Shutdown(SocketShutdown.Both);
-                    sok.Disconnect(true);
-                    sok.Close();
-                    sok.Dispose();
-                    Sockets.Remove(port);
-                    WriteLine($"Socket on port {port} closed #" + DateTime.Now);
+                        // A socket that is no longer connected can't be shut down; it is still
+                        // closed and taken out of the map.
+                        try
+                        {
+                            sok.Shutdown(SocketShutdown.Both);
+                            sok.Disconnect(true);
+                        }
+                        catch (Exception) { }
+                        sok.Close();
+                        sok.Dispose();
+                        Sockets.Remove(port);
+                        WriteLine($"Socket on port {port} closed #" + DateTime.Now);
+                    }
                 }
                 return true;
 			}

@@ -52,8 +52,8 @@ namespace TORDABEX.Common
         public string FileName = "";
         public List<T> Items = new List<T>();
         /// <summary>
-        /// Any error here is swallowed, leaving Items empty. A missing file is created on the first
-        /// load.
+        /// A missing file is created on the first load; a file that can't be read throws, so that
+        /// a later Save can't overwrite what it holds.
         /// </summary>
         public Fileable(string jsonfile, bool relativefile = false)
         {
@@ -63,10 +63,10 @@ namespace TORDABEX.Common
                     FileName = Globals.RelativeFile(jsonfile);
                 else
                     FileName = jsonfile;
-
-                Reload();
             }
             catch { }
+            if (!Reload())
+                throw new InvalidDataException($"{FileName} can't be read as a list of {typeof(T).Name}.");
         }
         public void Save()
         {

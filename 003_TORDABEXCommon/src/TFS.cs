@@ -38,9 +38,10 @@ namespace TORDABEX.Common
                 var myWindowsCredential = new VssCredentials(new WindowsCredential(new NetworkCredential(user, password)));
                 tfs = new TfsTeamProjectCollection(new Uri(tfsurl), myWindowsCredential);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                tfs = null;
+                // The caller sees the real cause, not a null collection.
+                throw;
             }
 
             return tfs;
@@ -140,11 +141,15 @@ namespace TORDABEX.Common
                 serverfilepath = serverfilepath.Replace(@"\", "/");
                 if (serverfilepath != "")
                 {
-                    var localfilepath = workspaceobj.TryGetLocalItemForServerItem(serverfilepath);
+                    // An item that the workspace doesn't map yet gets a local copy in the temporary
+                    // folder, which is mapped below.
+                    var localfilepath = workspaceobj.TryGetLocalItemForServerItem(serverfilepath)
+                        ?? Path.Combine(Path.GetTempPath(), workspace, serverfilepath.TrimStart('$').Trim('/'));
 
                     // Determinar si se tiene que añadir o modificar
                     if (!vcs.ServerItemExists(serverfilepath, ItemType.Any))
                     {
+                        Directory.CreateDirectory(Path.GetDirectoryName(localfilepath));
                         if (content != null)
                             File.WriteAllText(localfilepath, content);
 
@@ -163,7 +168,7 @@ namespace TORDABEX.Common
                     if (!resolveconflicts)
                     {
                         if (conflicts.Count() > 0)
-                            return workspaceobj;
+                            return null;
                     }
 
                     //In this case, taking the Local Version of the file
@@ -173,8 +178,8 @@ namespace TORDABEX.Common
                         workspaceobj.ResolveConflict(conflict);
                     }
 
-                    // Checkin pending changes
-                    var pendingChanges = workspaceobj.GetPendingChanges();
+                    // Checkin the pending change of this file only
+                    var pendingChanges = workspaceobj.GetPendingChanges().Where(c => string.Equals(c.ServerItem, serverfilepath, StringComparison.OrdinalIgnoreCase)).ToArray();
                     if (pendingChanges.Count() > 0)
                         workspaceobj.CheckIn(pendingChanges, comment);
                 }
@@ -282,23 +287,21 @@ namespace TORDABEX.Common
                 }
 
                 // Si los dato de entrada están bien redireccionar la petición
-                var tfs = GetTFS(parameters, _this, result);
-
-
-                if (mustexist && !Exists(tfs, filepath))
-                    Globals.IncludeError("El archivo " + filepath + " no existe.", result);
-                else
-                {
-                    try
+                using (var tfs = GetTFS(parameters, _this, result))
+                    if (mustexist && !Exists(tfs, filepath))
+                        Globals.IncludeError("El archivo " + filepath + " no existe.", result);
+                    else
                     {
-                        return GetContent(tfs, filepath);
-                    }
-                    catch (Exception ex)
-                    {
-                        Globals.IncludeError(ex.ToString(), result);
-                    }
+                        try
+                        {
+                            return GetContent(tfs, filepath);
+                        }
+                        catch (Exception ex)
+                        {
+                            Globals.IncludeError(ex.ToString(), result);
+                        }
 
-                }
+                    }
             }
             catch (Exception ex)
             {
@@ -336,17 +339,17 @@ namespace TORDABEX.Common
                 }
 
                 // Si los dato de entrada están bien redireccionar la petición
-                var tfs = GetTFS(parameters, _this, result);
-                try
-                {
-                    // Subir el archivo
-                    if (!Commit(tfs, filepath, content))
-                        Globals.IncludeError("SetToTFS fails", result);
-                }
-                catch (Exception ex)
-                {
-                    Globals.IncludeError(ex.ToString(), result);
-                }
+                using (var tfs = GetTFS(parameters, _this, result))
+                    try
+                    {
+                        // Subir el archivo
+                        if (!Commit(tfs, filepath, content))
+                            Globals.IncludeError("SetToTFS fails", result);
+                    }
+                    catch (Exception ex)
+                    {
+                        Globals.IncludeError(ex.ToString(), result);
+                    }
 
             }
             catch (Exception ex)

@@ -82,7 +82,18 @@ namespace TORDABEX.Tests
             File.WriteAllBytes(Path.Combine(_recorded, "Hall.mp4"), new byte[] { 1, 2, 3, 4, 5 });
             AlarmNotification alarm = Alarm("Hall");
 
-            _sender.SendFirstAlarmWithPhotoAsync(alarm);
+            var log = new ConcurrentQueue<string>();
+            TORDABEX.Utils.Log.Logger.LogInMilestone(true, (error, where, text) => log.Enqueue(text));
+            try
+            {
+                _sender.SendFirstAlarmWithPhotoAsync(alarm);
+                Assert.True(TestSupport.WaitFor(() => log.Any(l => l.EndsWith("Alarm with photo sent ok") || l.EndsWith("Alarm with photo sent with errors"))));
+                Assert.Contains(log, l => l.EndsWith("Alarm with photo sent ok"));
+            }
+            finally
+            {
+                TORDABEX.Utils.Log.Logger.LogInMilestone(false, null);
+            }
             Assert.True(TestSupport.WaitFor(() => _host.Enqueued.Count == 1));
             Assert.Equal(picture, alarm.GetFirstPhoto().FileBytes);
             Assert.True(File.Exists(alarm.GetFirstPhoto().FileName));
@@ -94,6 +105,27 @@ namespace TORDABEX.Tests
             Assert.True(video.VideoProcessEndedOk);
             Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, File.ReadAllBytes(video.FileName));
             Assert.Equal(new[] { "SaveAlarm", "SavePhotos", "EnqueueAlarm", "SaveVideo 5", "EnqueueAlarm" }, _host.Calls);
+        }
+
+        [Fact]
+        public void TwoAlarmsAtOnceKeepTheirOwnPhotoAndClipFiles()
+        {
+            File.WriteAllBytes(Path.Combine(_recorded, "Hall.jpg"), Jpeg(Color.Red));
+            File.WriteAllBytes(Path.Combine(_recorded, "Hall.mp4"), new byte[] { 1, 2, 3 });
+            AlarmNotification first = Alarm("Hall"), second = Alarm("Hall");
+
+            _sender.SendFirstAlarmWithPhotoAsync(first);
+            _sender.SendFirstAlarmWithPhotoAsync(second);
+            Assert.True(TestSupport.WaitFor(() => _host.Enqueued.Count == 2));
+            _sender.SendSecondAlarmWithVideoAsync(first, FILE_TYPE.MP4);
+            _sender.SendSecondAlarmWithVideoAsync(second, FILE_TYPE.MP4);
+            Assert.True(TestSupport.WaitFor(() => _host.Enqueued.Count == 4));
+
+            foreach (AlarmNotification alarm in new[] { first, second })
+            {
+                Assert.Contains(alarm.AlarmId.ToString(), alarm.GetFirstPhoto().FileName);
+                Assert.Contains(alarm.AlarmId.ToString(), alarm.Videos.Single().FileName);
+            }
         }
 
         [Fact]

@@ -48,6 +48,61 @@ namespace TORDABEX.Tests
         }
 
         [Fact]
+        public void WithoutAnInputTheServerServesOnAfterAClosedOrCutConnectionAndFreesItsPortOnStop()
+        {
+            int port = TestSupport.FreePort();
+            var messages = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            var server = new Communicator(port);
+            server.JobCheckIn = job =>
+            {
+                job.EndOfTransmision = job.Data.Last() == (byte)'\n';
+                if (job.EndOfTransmision)
+                    messages.Enqueue(Encoding.ASCII.GetString(job.Data.ToArray()));
+            };
+            server.Listen();
+
+            using (Socket first = Connected(port))
+            {
+                first.Send(Encoding.ASCII.GetBytes("ONE\n"));
+                Assert.True(TestSupport.WaitFor(() => messages.Contains("ONE\n")));
+                first.Send(Encoding.ASCII.GetBytes("TWO\n"));
+                Assert.True(TestSupport.WaitFor(() => messages.Contains("TWO\n")));
+                Assert.Equal("OK", server.Send("BYE\n", close: true));
+            }
+            using (Socket cut = Connected(port))
+                cut.Send(Encoding.ASCII.GetBytes("PART"));
+            using (Socket last = Connected(port))
+            {
+                last.Send(Encoding.ASCII.GetBytes("THREE\n"));
+                Assert.True(TestSupport.WaitFor(() => messages.Contains("THREE\n")));
+            }
+            server.StopListening();
+
+            Assert.True(TestSupport.WaitFor(() =>
+            {
+                try
+                {
+                    var again = new TcpListener(IPAddress.Loopback, port);
+                    again.Start();
+                    again.Stop();
+                    return true;
+                }
+                catch (SocketException)
+                {
+                    return false;
+                }
+            }));
+            Assert.Equal(new[] { "ONE\n", "TWO\n", "THREE\n" }, messages);
+        }
+
+        private static Socket Connected(int port)
+        {
+            var socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            socket.Connect(IPAddress.Loopback, port);
+            return socket;
+        }
+
+        [Fact]
         public void SendConnectsOutAndReadSocketReadsUntilThePeerCloses()
         {
             var peer = new TcpListener(IPAddress.Loopback, 0);
@@ -75,7 +130,19 @@ namespace TORDABEX.Tests
             peer.Stop();
 
             Assert.StartsWith("ERROR:", new Communicator { Port = port, IP = "127.0.0.1" }.Send("HELLO"));
-            Communicator.Sockets.Remove(port);
+            Assert.Null(Communicator.GetSocket(port));
+
+            var peer6 = new TcpListener(IPAddress.IPv6Loopback, 0);
+            peer6.Start();
+            int port6 = ((IPEndPoint)peer6.LocalEndpoint).Port;
+            Task accept6 = Task.Run(() =>
+            {
+                using (Socket accepted = peer6.AcceptSocket())
+                    while (accepted.Receive(new byte[64]) > 0) { }
+            });
+            Assert.Equal("OK", new Communicator { Port = port6, IP = "::1" }.Send("HELLO", close: true));
+            accept6.Wait();
+            peer6.Stop();
         }
     }
 }

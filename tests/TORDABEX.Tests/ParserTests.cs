@@ -111,7 +111,10 @@ public static class ZoneParser
             var filter = new Filter { Snippet = "ZoneParser.Above", Arguments = { { "min", 1 } } };
 
             Assert.Equal(new[] { 2, 3 }, filter.ApplyTo(new List<int> { 1, 2, 3 }));
-            Assert.Equal(new[] { 3 }, filter.ApplyTo(new List<int> { 1, 2, 3 }, new Dictionary<string, object> { { "min", 2 } }));
+            var inputs = new Dictionary<string, object> { { "min", 2 } };
+            Assert.Equal(new[] { 3 }, filter.ApplyTo(new List<int> { 1, 2, 3 }, inputs));
+            Assert.Equal(new[] { 3 }, filter.ApplyTo(new List<int> { 1, 2, 3 }, inputs));
+            Assert.Equal(new[] { "min" }, inputs.Keys);
 
             filter.Snippet = "ZoneParser.Broken";
             Assert.Equal(new[] { 1, 2, 3 }, filter.ApplyTo(new List<int> { 1, 2, 3 }));

@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using TORDABEX.Common.Entities;
+using TORDABEX.Common.Entities.DataLogic;
 using TORDABEX.Common.Entities.Detached;
 using TORDABEX.DataLogic;
 using Xunit;
@@ -32,6 +34,14 @@ namespace TORDABEX.Tests
             Assert.Same(next, new Commiting(next).Commits(new List<string> { "anything" }));
             Assert.Same(next, new Commiting(next, new List<string> { "a" }).Commits(new List<string>()));
             Assert.Null(new Commiting(next, new List<string> { "a" }).Commits(new List<string> { "a", "b" }));
+        }
+
+        [Fact]
+        public void ACommandsFollowUpsSkipAListThatIsUnset()
+        {
+            Guid next = Guid.NewGuid();
+            Assert.Equal(new[] { next }, new CommandData { NextCommands = next + "|" }.Nextings);
+            Assert.Empty(new CommandData().Nextings);
         }
 
         [Fact]

@@ -34,9 +34,9 @@ namespace TORDABEX.Tests
         [Fact]
         public void SettingRowsListEditableAndComplexPropertiesOfTheGeneralConfiguration()
         {
-            var configuration = new GeneralConfiguration { AMSConfiguration = new AMSConfiguration { IpAddress = "127.0.0.1", Port = 9000 } };
+            var configuration = new GeneralConfiguration { AMSConfiguration = new AMSConfiguration { IpAddress = "127.0.0.1", Port = 9000 }, Facilities = null };
             var rows = new SettingRowList();
-            foreach (string name in new[] { "Id", "PreAlarma_Seconds", "AMSConfiguration", "Users" })
+            foreach (string name in new[] { "Id", "PreAlarma_Seconds", "AMSConfiguration", "Users", "Facilities" })
                 rows.AddSetting(configuration, typeof(GeneralConfiguration).GetProperty(name), typeof(GeneralConfiguration).GetProperty(name).GetValue(configuration));
 
             SettingRow preAlarm = rows.Single(r => r.PropertyName == nameof(GeneralConfiguration.PreAlarma_Seconds));
@@ -49,6 +49,7 @@ namespace TORDABEX.Tests
             Assert.True(ams.IsComplex);
             Assert.Equal("127.0.0.1", ams.Children.Single(r => r.PropertyName == "IpAddress").PropertyValue);
             Assert.False(rows.Single(r => r.PropertyName == nameof(GeneralConfiguration.Id)).Visible);
+            Assert.DoesNotContain(rows, r => r.PropertyName == nameof(GeneralConfiguration.Facilities));
             Assert.Throws<ArgumentException>(() => preAlarm.AddSetting("PreAlarma_Seconds", 1));
         }
 
@@ -120,6 +121,17 @@ namespace TORDABEX.Tests
 
             Assert.Equal(alarm.AlarmId, copy.AlarmId);
             Assert.Equal("Hall", copy.SourceName);
+
+            var sent = new EventNotification("127.0.0.1:1", "A1", SourceSystemType.Milestone) { EventId = Guid.NewGuid(), ChannelId = 3 };
+            var serializer = new System.Runtime.Serialization.DataContractSerializer(typeof(GatewayNotification));
+            using (var stream = new MemoryStream())
+            {
+                serializer.WriteObject(stream, sent);
+                stream.Position = 0;
+                var received = (EventNotification)serializer.ReadObject(stream);
+                Assert.Equal(sent.NotificationId, received.NotificationId);
+                Assert.Equal(3, received.ChannelId);
+            }
         }
 
         [Fact]
@@ -127,7 +139,7 @@ namespace TORDABEX.Tests
         {
             var basic = (BasicHttpBinding)WCFDefinitions.GetBinding(true);
             Assert.Equal(HttpClientCredentialType.Basic, basic.Security.Transport.ClientCredentialType);
-            Assert.Equal(BasicHttpSecurityMode.None, basic.Security.Mode);
+            Assert.Equal(BasicHttpSecurityMode.Transport, basic.Security.Mode);
             Assert.Equal(int.MaxValue, basic.MaxReceivedMessageSize);
             Assert.IsType<WSHttpBinding>(WCFDefinitions.GetBinding(false));
         }

@@ -64,6 +64,10 @@ namespace TORDABEX.Tests
             Archetype found = new LocalData(file).Get(new Archetype("{\"kind\":\"panel\"}")).Single();
             Assert.Equal(8L, (long)found["zones"]);
             Assert.Equal("North", (string)((Archetype)found["site"])["name"]);
+
+            File.WriteAllText(file, "not json");
+            Assert.Throws<InvalidDataException>(() => new LocalData(file));
+            Assert.Equal("not json", File.ReadAllText(file));
         }
 
         [Fact]
@@ -91,6 +95,10 @@ namespace TORDABEX.Tests
             Assert.Equal("Bilbao", (string)((Archetype)again["site"])["city"]);
             Assert.Equal(2L, (long)((Archetype)((List<dynamic>)again["zones"])[1])["n"]);
             Assert.Equal(new List<dynamic> { 3L, 4L }, (List<dynamic>)again["codes"]);
+
+            var unset = new Archetype(new Dictionary<string, dynamic> { { "id", null }, { "name", null } });
+            Assert.Null(unset.Id);
+            Assert.Null(unset["name"]);
         }
 
         [Fact]

@@ -55,7 +55,7 @@ public static class TfsZones
             Assert.True(TFS.Exists(tfs, "Config/north.json"));
 
             File.WriteAllText(Path.Combine(server, "Config", "north.json"), "theirs");
-            Assert.True(TFS.Commit(tfs, "Config/north.json", "mine again"));
+            Assert.False(TFS.Commit(tfs, "Config/north.json", "mine again"));
             Assert.Equal("theirs", TFS.GetContent(tfs, "Config/north.json"));
 
             Assert.True(TFS.Commit(tfs, "Config/north.json", "mine again", resolveconflicts: true));

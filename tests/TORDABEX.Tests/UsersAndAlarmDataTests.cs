@@ -12,14 +12,16 @@ namespace TORDABEX.Tests
     public class UsersAndAlarmDataTests
     {
         [Fact]
-        public void PasswordsAreStoredHashed()
+        public void PasswordsAreStoredHashedAndTravelOnlyAsTheirHash()
         {
-            var user = new User { Password = "secret", Password_Plain = "other" };
+            var user = new User { Password_Plain = "secret" };
+            user.Encrypt();
             Assert.Equal("K7gNU3sdo+OL0wNhqoVWhr3g6s1xYv72ol/pe/Unols=", user.Password);
             Assert.Equal(User.EncryptOneWay("secret"), user.Password);
 
-            user.Encrypt();
-            Assert.Equal(User.EncryptOneWay("other"), user.Password);
+            string json = Newtonsoft.Json.JsonConvert.SerializeObject(user);
+            Assert.DoesNotContain("\"secret\"", json);
+            Assert.Equal(user.Password, Newtonsoft.Json.JsonConvert.DeserializeObject<User>(json).Password);
         }
 
         [Fact]

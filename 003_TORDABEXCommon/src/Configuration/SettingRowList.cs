@@ -28,9 +28,8 @@ namespace TORDABEX.Common.Configuration
 
             if (complexType is ListComplexConfigurationTypeAttribute)
             {
-                // A null list value throws here, because the cast yields null and foreach does not
-                // accept it.
-                foreach (var item in (propertyValue as IEnumerable))
+                // A null list value produces no row, like a null complex value below.
+                foreach (var item in (propertyValue as IEnumerable) ?? new object[0])
                 {
                     var itemNameProperty = item.GetType().GetProperty("Name");
                     if(itemNameProperty != null)

@@ -69,9 +69,9 @@ namespace TORDABEX.Common.Definitions
         /// </summary>
         public static void GetSecurityParameters(out BasicHttpSecurityMode mode, out string urlPrefix)
         {
-            //Change the mode to "BasicHttpSecurityMode.Transport" if you want to wrap the SOAP messages
-            //inside secure transport packets.
-            mode = BasicHttpSecurityMode.None;
+            //The SOAP messages, and the basic credentials with them, travel inside secure transport
+            //packets.
+            mode = BasicHttpSecurityMode.Transport;
             if (mode == BasicHttpSecurityMode.Transport)
                 urlPrefix = "https";
             else

@@ -69,8 +69,8 @@ namespace TORDABEX.Common.Entities
                 Id = Guid.NewGuid();
             }
             else if
-                (that[ident].GetType() == typeof(Guid?) ||
-                that[ident].GetType() == typeof(Guid))
+                (that[ident]?.GetType() == typeof(Guid?) ||
+                that[ident]?.GetType() == typeof(Guid))
             {
                 Id = that[ident];
             }
@@ -84,8 +84,9 @@ namespace TORDABEX.Common.Entities
             foreach (var k in that.Keys)
             {
                 // Only values whose runtime type is exactly Dictionary<string, dynamic> become
-                // nested archetypes. The id entry is copied as an ordinary key as well.
-                if (that[k].GetType() == typeof(Dictionary<string, dynamic>))
+                // nested archetypes; a null value is copied as it is. The id entry is copied as an
+                // ordinary key as well.
+                if (that[k]?.GetType() == typeof(Dictionary<string, dynamic>))
                 {
                     this.Add(k, new Archetype((Dictionary<string, dynamic>)that[k]));
                 }

@@ -60,6 +60,7 @@ namespace TORDABEX.Common.Entities
         {
             // Se define el resultado por omisión que debe manejar un sorteador al preparar los datos.
             Generic result = new Generic();
+            parameters = parameters ?? new List<KeyValuePair<string, string>>();
             // Generar la estructura de datos que puede ser consumida por los parsers.
             Generic input = new Generic();
             input.Add("this", this);

@@ -85,7 +85,8 @@ namespace TORDABEX.Common.VideoAndPhoto
             try
             {
                 // If this throws, the Photo* properties keep the values set by the previous call,
-                // and the alarm is still saved and sent below.
+                // this alarm's photo takes fullName as it stands, and the alarm is still saved and
+                // sent below.
                 GetPhotoFileParameters(
                     alarmNotification,
                     out string photoFolder, out string photoFileName, out fullName, out string photoFullNameWithoutExtension);
@@ -121,7 +122,7 @@ namespace TORDABEX.Common.VideoAndPhoto
                 try
                 {
                     // try to take a photo, no wait for complete it
-                    bool resultOk = SendMessageWithOrWithoutPhotoASAP(alarmNotification);
+                    bool resultOk = SendMessageWithOrWithoutPhotoASAP(alarmNotification, fullName);
                     // notice the success or fail
                     if (resultOk)
                     {
@@ -159,11 +160,13 @@ namespace TORDABEX.Common.VideoAndPhoto
 
         /// <summary>
         /// Runs two tasks in parallel. One takes the photo and enqueues; the other waits up to
-        /// _timeoutToSendAlarm and enqueues without a photo if nothing was sent by then.
+        /// _timeoutToSendAlarm and enqueues without a photo if nothing was sent by then. Returns
+        /// whether the photo was taken, once the photo task has ended.
         /// </summary>
-        private bool SendMessageWithOrWithoutPhotoASAP(AlarmNotification alarmNotification)
+        private bool SendMessageWithOrWithoutPhotoASAP(AlarmNotification alarmNotification, string photoFullName)
         {
             bool sent = false;
+            object sentLock = new object();
             bool photoTaked = false;
             string messageTemp = "<unassigned>";
 
@@ -174,22 +177,25 @@ namespace TORDABEX.Common.VideoAndPhoto
                 // per instance.
                 bool tryAgain = AppSettingsFile.FromAssembly<PhotoVideoSenderBase>().TryToTakePhotoAgainIfFirstAttemptFails;
                 // 1st try
-                photoTaked = TryTakePhoto(alarmNotification, 1, out messageTemp);
+                photoTaked = TryTakePhoto(alarmNotification, 1, out messageTemp, photoFullName);
                 // 2nd try with more attempts
                 if (!photoTaked && tryAgain)
                 {
-                    photoTaked = TryTakePhoto(alarmNotification, MaxAttemptsToTakePhoto, out messageTemp);
+                    photoTaked = TryTakePhoto(alarmNotification, MaxAttemptsToTakePhoto, out messageTemp, photoFullName);
                 }
 
                 // This is the same as "!sent || photoTaked". If the timeout task already sent the
                 // alarm without a photo and a photo arrives later, the alarm is enqueued a second
                 // time, now with the photo.
-                if (!sent || (sent && photoTaked))
+                lock (sentLock)
                 {
-                    _interprocessCommunicator.EnqueueAlarm(alarmNotification);
+                    if (!sent || (sent && photoTaked))
+                    {
+                        _interprocessCommunicator.EnqueueAlarm(alarmNotification);
 
-                    sent = true;
-                    LogInfo("AlarmEvent sent with photo.");
+                        sent = true;
+                        LogInfo("AlarmEvent sent with photo.");
+                    }
                 }
             });
 
@@ -209,19 +215,27 @@ namespace TORDABEX.Common.VideoAndPhoto
 
                 // Guarantees the alarm is delivered even when the photo task runs past the timeout
                 // or fails.
-                if (!sent)
+                lock (sentLock)
                 {
-                    _interprocessCommunicator.EnqueueAlarm(alarmNotification);
-                    sent = true;
+                    if (!sent)
+                    {
+                        _interprocessCommunicator.EnqueueAlarm(alarmNotification);
+                        sent = true;
 
-                    LogInfo("AlarmEvent enqueued without photo.");
+                        LogInfo("AlarmEvent enqueued without photo.");
+                    }
                 }
             });
 
+            tPhotoTask.Wait();
             return photoTaked;
         }
 
-        protected bool TryTakePhoto(AlarmNotification alarmNotification, int attempts, out string message)
+        /// <summary>
+        /// A photo without a file name is saved as photoFullName, or as PhotoFullName when none is
+        /// given.
+        /// </summary>
+        protected bool TryTakePhoto(AlarmNotification alarmNotification, int attempts, out string message, string photoFullName = null)
         {
             try
             {
@@ -254,17 +268,19 @@ namespace TORDABEX.Common.VideoAndPhoto
                             // GetPhotoFileParameters for this alarm.
                             if(string.IsNullOrEmpty(photo.FileName))
                             {
-                                photo.FileName = PhotoFullName;
+                                photo.FileName = photoFullName ?? PhotoFullName;
                             }
 
                             // An existing file is never overwritten. The bytes are decoded as an
                             // image and saved again in JPEG format.
                             if (!File.Exists(photo.FileName) && photo.FileBytes != null && photo.FileBytes.Length > 0)
                             {
-                                MemoryStream m = new MemoryStream();
-                                m.Write(photo.FileBytes, 0, Convert.ToInt32(photo.FileBytes.Length));
-                                Bitmap bmp = new Bitmap(m, false);
-                                bmp.Save(photo.FileName, ImageFormat.Jpeg);
+                                using (MemoryStream m = new MemoryStream())
+                                {
+                                    m.Write(photo.FileBytes, 0, Convert.ToInt32(photo.FileBytes.Length));
+                                    using (Bitmap bmp = new Bitmap(m, false))
+                                        bmp.Save(photo.FileName, ImageFormat.Jpeg);
+                                }
                             }
 
                             // A length of 0 means the metadata has not been filled in yet. The
@@ -388,15 +404,15 @@ namespace TORDABEX.Common.VideoAndPhoto
         /// </summary>
         public void SendSecondAlarmWithVideoAsync(AlarmNotification alarmNotification, FILE_TYPE videoExportFileType)
         {
-            string fullName = "";
+            string fullName = "", videoFolder = "", videoFileName = "";
             // get the file name to write the video on local file system
             try
             {
-                // If this throws, the Video* properties keep the values set by the previous call,
-                // but the video task below still starts.
+                // If this throws, the video task below still starts with the names this call got
+                // so far, and a failed CreateVideo marks the alarm.
                 GetVideoFileParameters(
                     alarmNotification, videoExportFileType,
-                    out string videoFolder, out string videoFileName, out fullName, out string videoFullNameWithoutExtension);
+                    out videoFolder, out videoFileName, out fullName, out string videoFullNameWithoutExtension);
                 VideoFolder = videoFolder;
                 VideoFileName = videoFileName;
                 VideoFullNameWithoutExtension = videoFullNameWithoutExtension;
@@ -416,8 +432,8 @@ namespace TORDABEX.Common.VideoAndPhoto
             {
                 try
                 {
-                    Action<AlarmNotification> finishedCallback = VideoProcessFinishedCallback;
-                    if (CreateVideo(alarmNotification, VideoFolder, VideoFileName, VideoFullName, videoExportFileType, finishedCallback))
+                    Action<AlarmNotification> finishedCallback = a => VideoProcessFinishedCallback(a, fullName, videoExportFileType);
+                    if (CreateVideo(alarmNotification, videoFolder, videoFileName, fullName, videoExportFileType, finishedCallback))
                     {
                         LogInfo("Process to send alarm with video called successfully.");
                     }
@@ -435,16 +451,16 @@ namespace TORDABEX.Common.VideoAndPhoto
         }
 
         /// <summary>
-        /// Reads VideoFullName and VideoExportFileType at callback time, so it uses the values set
-        /// by the most recent SendSecondAlarmWithVideoAsync call.
+        /// Takes the video file name and type of the SendSecondAlarmWithVideoAsync call that
+        /// asked for this video.
         /// </summary>
-        private void VideoProcessFinishedCallback(AlarmNotification alarmNotification)
+        private void VideoProcessFinishedCallback(AlarmNotification alarmNotification, string videoFullName, FILE_TYPE videoExportFileType)
         {
-            FileInfo vFileInfo = new FileInfo(VideoFullName);
+            FileInfo vFileInfo = new FileInfo(videoFullName);
             VideoData vVideoData = new VideoData()
             {
-                FileName = VideoFullName,
-                FileType = VideoExportFileType,
+                FileName = videoFullName,
+                FileType = videoExportFileType,
                 FileLength = vFileInfo.Length,
                 VideoProcessEndedOk = true,
             };

@@ -140,8 +140,8 @@ namespace TORDABEX.Common.Configuration.RemoteConfiguration
 		[DataMember]
 		public string CommandsConfigurationAsXML
 		{
-			get => SerializableDictionary<RemoteItemCommand, string>.ToXml(CommandsConfiguration);
-			set => CommandsConfiguration = SerializableDictionary<RemoteItemCommand, string>.FromXml(value);
+			get => CommandsConfiguration == null ? null : SerializableDictionary<RemoteItemCommand, string>.ToXml(CommandsConfiguration);
+			set => CommandsConfiguration = value == null ? null : SerializableDictionary<RemoteItemCommand, string>.FromXml(value);
 		}
 
 		[DataMember]

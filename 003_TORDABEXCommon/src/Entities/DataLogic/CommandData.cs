@@ -27,7 +27,7 @@ namespace TORDABEX.Common.Entities.DataLogic
         {   get
             {
                 var result = new List<Guid>();
-                var str = (NextCommands.TrimEnd('|') + "|" + OnErrorCommands.TrimEnd('|')).TrimEnd('|').TrimStart('|');
+                var str = ((NextCommands ?? "").TrimEnd('|') + "|" + (OnErrorCommands ?? "").TrimEnd('|')).TrimEnd('|').TrimStart('|');
                 if (string.IsNullOrEmpty(str))
                     return result;
                 return str.Split('|').Select(r => new Guid(r)).ToList(); 

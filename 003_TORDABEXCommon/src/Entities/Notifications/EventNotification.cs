@@ -15,8 +15,10 @@ namespace TORDABEX.Common.Entities.Notifications
         [DataMember]
         public string EventType { get; set; }
 
+        [DataMember]
         public int? ChannelId { get; set; }
 
+        [DataMember]
         public Guid EventId { get; set; }
 
         public EventNotification(string serverId, string accountNumber, SourceSystemType sourceSystemType) :

@@ -23,7 +23,9 @@ namespace TORDABEX.Common.Entities.Presentation
             }
             else
             {
-                foreach(var input in inputs)
+                var given = inputs;
+                inputs = new Dictionary<string, object>();
+                foreach(var input in given)
                 {
                     if(!inputs.ContainsKey(input.Key))
                         inputs.Add(input.Key,input.Value);
@@ -42,7 +44,7 @@ namespace TORDABEX.Common.Entities.Presentation
                     inputs.Add(arg.Key, arg.Value);
             }
 
-            inputs.Add(ItemsKey, items);
+            inputs[ItemsKey] = items;
 
             var result = Globals.ExecuteCode(Snippet, inputs);
 

@@ -64,12 +64,11 @@ namespace TORDABEX.Common.Entities.Users
         public string Password
         {
             get => _password;
-            set => _password = EncryptOneWay(value ?? "");
+            set => _password = value;
         }
 
         [NotMapped]
-        [DataMember]
-        [JsonProperty]
+        [JsonIgnore]
         [Visible(false)]
         [ReadOnly(true)]
         public string Password_Plain { get; set; }
@@ -110,7 +109,7 @@ namespace TORDABEX.Common.Entities.Users
 
         public void Encrypt()
         {
-            Password = Password_Plain;
+            Password = EncryptOneWay(Password_Plain ?? "");
         }
     }
 }
