@@ -52,8 +52,9 @@ namespace TORDABEX.Common
         public string FileName = "";
         public List<T> Items = new List<T>();
         /// <summary>
-        /// A missing file is created on the first load; a file that can't be read throws, so that
-        /// a later Save can't overwrite what it holds.
+        /// A missing file is created on the first load, and a store whose file can't be created
+        /// starts empty; a file that exists but can't be read throws, so that a later Save can't
+        /// overwrite what it holds.
         /// </summary>
         public Fileable(string jsonfile, bool relativefile = false)
         {
@@ -65,7 +66,7 @@ namespace TORDABEX.Common
                     FileName = jsonfile;
             }
             catch { }
-            if (!Reload())
+            if (!Reload() && File.Exists(FileName))
                 throw new InvalidDataException($"{FileName} can't be read as a list of {typeof(T).Name}.");
         }
         public void Save()
