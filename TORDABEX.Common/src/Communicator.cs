@@ -118,7 +118,7 @@ namespace TORDABEX.Common
             // This becomes the buffer size of every Job created for connections from this
             // instance.
             this.JobBufferSize = buffersize;
-            dynamic myIP = Globals.MySetting("MyIP", Globals.MyIP());
+            string myIP = Globals.MySetting("MyIP", Globals.MyIP());
             IPAddress ipAddress = IPAddress.Parse(myIP);
             IPEndPoint _endpoint = new IPEndPoint(ipAddress.Address, Port);
             // If a socket is already registered for this port, the call returns before binding
@@ -227,7 +227,7 @@ namespace TORDABEX.Common
 			{
                 // The static lock means connections are served one at a time across all
                 // Communicator instances in the process.
-                lock (thread)
+                lock (connectionLock)
                 {
                     skipListening = true;
                     // Released before serving, so the outer loop resumes, sees skipListening and
@@ -270,12 +270,12 @@ namespace TORDABEX.Common
 			}
 
         }
-		private static object thread = new object();
+		private static object connectionLock = new object();
         private void Connected(IAsyncResult ar)
         {
             try
             {
-                lock (thread)
+                lock (connectionLock)
                 {
                     skipListening = true;
                     MainTask.Set();
@@ -426,10 +426,9 @@ namespace TORDABEX.Common
             {
 
                 {
-					Socket sok = null;
                     // An existing socket on Port is reused; otherwise a new outbound connection is
                     // made and registered.
-                    sok = GetSocket(Port);
+					Socket sok = GetSocket(Port);
 					if (sok == null)
 						sok = CreateSocket(IP, Port, timeout);
 					
@@ -463,7 +462,7 @@ namespace TORDABEX.Common
         {
             try
             {
-                dynamic myIP = Globals.MySetting("MYIP", Globals.MyIP());
+                string myIP = Globals.MySetting("MYIP", Globals.MyIP());
                 IPAddress ipAddress = IPAddress.Parse(myIP);
                 TcpListener listener = new TcpListener(ipAddress, port);
                 listener.Start();

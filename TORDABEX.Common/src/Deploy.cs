@@ -86,8 +86,8 @@ namespace TORDABEX.Common
                 return g;
             };
             Guid InstanceId = new Guid(g["id"].ToString());
-            string CheckParametersAPI = Globals.MySetting("Deployer", "https://deployer.example/") + "home/getdataparser?id=" + InstanceId.ToString("N");
-            HttpData.Post(CheckParametersAPI, bot.UserName, bot.Password, "", load);
+            string getDataParserAPI = Globals.MySetting("Deployer", "https://deployer.example/") + "home/getdataparser?id=" + InstanceId.ToString("N");
+            HttpData.Post(getDataParserAPI, bot.UserName, bot.Password, "", load);
             if (Hashes.ContainsKey(InstanceId))
             {
                 Hashes.Remove(InstanceId);
@@ -215,8 +215,8 @@ namespace TORDABEX.Common
                     UploadInstance(g, instanceid, bot);
                     return input;
                 };
-                string CheckParametersAPI = Globals.MySetting("Deployer", "https://deployer.example/") + "home/logme?webuser=" + bot.UserName + "&password=" + bot.Password + "&clientid=" + MyId.ToString("N");
-                HttpData.Post(CheckParametersAPI, bot.UserName, bot.Password, "", load);
+                string logMeAPI = Globals.MySetting("Deployer", "https://deployer.example/") + "home/logme?webuser=" + bot.UserName + "&password=" + bot.Password + "&clientid=" + MyId.ToString("N");
+                HttpData.Post(logMeAPI, bot.UserName, bot.Password, "", load);
             }
             catch (Exception e)
             {
@@ -307,8 +307,8 @@ namespace TORDABEX.Common
                     done = true;
                     return result;
                 };
-                string CheckParametersAPI = Globals.MySetting("Deployer", "https://deployer.example/") + "home/logme" + "?webuser=" + username + "&password=" + password + "&clientid=" + MyId.ToString("N");
-                HttpData.Post(CheckParametersAPI, username, password, "", load);
+                string logMeAPI = Globals.MySetting("Deployer", "https://deployer.example/") + "home/logme" + "?webuser=" + username + "&password=" + password + "&clientid=" + MyId.ToString("N");
+                HttpData.Post(logMeAPI, username, password, "", load);
                 while (!done && DateTime.Now < until)
                 {
                     System.Windows.Forms.Application.DoEvents();
@@ -325,13 +325,13 @@ namespace TORDABEX.Common
         {
             try
             {
-                string CheckParametersAPI = Globals.MySetting("Deployer", "https://deployer.example/") + "home/logme";
+                string logMeAPI = Globals.MySetting("Deployer", "https://deployer.example/") + "home/logme";
                 Dictionary<string, string> pars = new Generic()
                     .Add("webuser", username)
                     .Add("password", password)
                     .Add("clientid", Globals.MyId.ToString("N"))
                     .ToBase<string>();
-                return HttpData.SyncPost(CheckParametersAPI, pars, onlog);
+                return HttpData.SyncPost(logMeAPI, pars, onlog);
             }
             catch (Exception e)
             {

@@ -36,7 +36,7 @@ namespace TORDABEX.Common
                 var uri = new Uri(tfsurl);
                 Thread.CurrentPrincipal = new WindowsPrincipal(WindowsIdentity.GetCurrent());
                 var myWindowsCredential = new VssCredentials(new WindowsCredential(new NetworkCredential(user, password)));
-                tfs = new TfsTeamProjectCollection(new Uri(tfsurl), myWindowsCredential);
+                tfs = new TfsTeamProjectCollection(uri, myWindowsCredential);
             }
             catch (Exception)
             {
@@ -96,9 +96,7 @@ namespace TORDABEX.Common
             var folder_path = filepath.Substring(0, index).Trim('/');
             var serverfilepath = "$/" + Path.Combine(folder_path, filename);
             var vcs = tfs.GetService(typeof(VersionControlServer)) as VersionControlServer;
-            var locW = Commit(vcs, Environment.MachineName, serverfilepath, content, comment, resolveconflicts);
-
-            return locW != null;
+            return Commit(vcs, Environment.MachineName, serverfilepath, content, comment, resolveconflicts) != null;
         }
 
         /// <summary>

@@ -30,7 +30,7 @@ namespace TORDABEX.Utils.Log
         /// <summary>
         /// Arguments: an error flag, the WHERE tag, and the text prefixed with the source type.
         /// </summary>
-        private static System.Action<bool, string /* Where */, string /* message */> _milestonLogMethod;
+        private static System.Action<bool, string /* Where */, string /* message */> _milestoneLogMethod;
         /// <summary>
         /// Defaults to true, so LogInMilestone should be called before the first Info, Error or
         /// Fatal call. Otherwise each call also logs the "isn't initialized" exception.
@@ -45,7 +45,7 @@ namespace TORDABEX.Utils.Log
         public static void LogInMilestone(bool enableLog, System.Action<bool, string /* Where */, string /* message */> milestoneLogMethod)
         {
             _logInMilestone = enableLog;
-            _milestonLogMethod = milestoneLogMethod;
+            _milestoneLogMethod = milestoneLogMethod;
         }
 
         public static bool LogInEventViewer { get => _logInEventViewer; set => _logInEventViewer = value; }
@@ -196,7 +196,7 @@ namespace TORDABEX.Utils.Log
             {
                 try
                 {
-                    if (_milestonLogMethod == null)
+                    if (_milestoneLogMethod == null)
                     {
                         // A missing host log method is reported as an exception, and logging then
                         // continues to log4net and the event log. With enableLog true and no
@@ -207,7 +207,7 @@ namespace TORDABEX.Utils.Log
                     {
                         // The first argument is false for info. LogError, LogException and
                         // LogFatal pass true.
-                        _milestonLogMethod(false, WHERE, (source.ToString() + " - " + message));
+                        _milestoneLogMethod(false, WHERE, (source.ToString() + " - " + message));
                     }
                 }
                 catch (System.Exception e)
@@ -271,13 +271,13 @@ namespace TORDABEX.Utils.Log
             {
                 try
                 {
-                    if (_milestonLogMethod == null)
+                    if (_milestoneLogMethod == null)
                     {
                         LogException(typeof(Logger), new System.Exception("Can't log into Milestone, it isn't initialized"), true);
                     }
                     else
                     {
-                        _milestonLogMethod(false, WHERE, (source.ToString() + " - " + message));
+                        _milestoneLogMethod(false, WHERE, (source.ToString() + " - " + message));
                     }
                 }
                 catch (System.Exception e)
@@ -327,13 +327,13 @@ namespace TORDABEX.Utils.Log
             {
                 try
                 {
-                    if (_milestonLogMethod == null)
+                    if (_milestoneLogMethod == null)
                     {
                         LogException(typeof(Logger), new System.Exception("Can't log into Milestone, it isn't initialized"), true);
                     }
                     else
                     {
-                        _milestonLogMethod(true, WHERE, (source.ToString() + " - " + message));
+                        _milestoneLogMethod(true, WHERE, (source.ToString() + " - " + message));
                     }
                 }
                 catch (System.Exception e)
@@ -397,9 +397,9 @@ namespace TORDABEX.Utils.Log
                 {
                     // Unlike the other methods, a missing host log method is skipped silently
                     // here. Reporting it would call back into this method.
-                    if (_milestonLogMethod != null)
+                    if (_milestoneLogMethod != null)
                     {
-                        _milestonLogMethod(true, WHERE, (source.ToString() + " - " + message));
+                        _milestoneLogMethod(true, WHERE, (source.ToString() + " - " + message));
                     }
                 }
                 catch (System.Exception)
@@ -433,7 +433,7 @@ namespace TORDABEX.Utils.Log
             {
                 try
                 {
-                    if (_milestonLogMethod == null)
+                    if (_milestoneLogMethod == null)
                     {
                         LogException(typeof(Logger), new System.Exception("Can't log into Milestone, it isn't initialized"), true);
                     }
@@ -441,7 +441,7 @@ namespace TORDABEX.Utils.Log
                     {
                         // The "FATAL - " marker is added to the text because the host method only
                         // distinguishes error from non-error.
-                        _milestonLogMethod(true, WHERE, (source.ToString() + " - FATAL - " + message));
+                        _milestoneLogMethod(true, WHERE, (source.ToString() + " - FATAL - " + message));
                     }
                 }
                 catch (System.Exception e)

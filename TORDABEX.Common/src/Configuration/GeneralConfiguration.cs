@@ -44,9 +44,9 @@ namespace TORDABEX.Common.Configuration
             PreAlarma_Seconds = 10;
             PostAlarm_Seconds = 5;
             DiasAlmacenamientoVideosYFotos = 7;
-            SourceSystemsConfigPath = $"{generalFolder}{@"Config"}";
-            FolderToSavePhotos = $"{generalFolder}{@"Img"}";
-            FolderToSaveVideos = $"{generalFolder}{@"Vids"}";
+            SourceSystemsConfigPath = generalFolder + "Config";
+            FolderToSavePhotos = generalFolder + "Img";
+            FolderToSaveVideos = generalFolder + "Vids";
             MaxAttemptsToValidateLicense = 5;
 
             WebServiceIP = "tordabex_server";

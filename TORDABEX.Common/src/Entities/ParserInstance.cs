@@ -14,15 +14,15 @@ namespace TORDABEX.Common.Entities
         public string SetMethod;
         public string UpsertRoutine;
         public string Alias;
-        private bool Yield = false;
+        private bool SnippetsLoaded = false;
 
         public string GetArchetypes()
         {
             List<string> archetypes = new List<string>();
-            if (!Yield)
+            if (!SnippetsLoaded)
             {
                 Globals.LoadSnippetsFromFile(this.ParserFile);
-                Yield = true;
+                SnippetsLoaded = true;
             }
             foreach (Type t in Globals.Snippets.Keys)
             {
@@ -100,7 +100,7 @@ namespace TORDABEX.Common.Entities
 
 
             Globals.LoadSnippetsFromFile(this.ParserFile);
-            Yield = true;
+            SnippetsLoaded = true;
             input.Add("data", data);
             result = Globals.ExecuteCode(GetMethod, input);
             return result;
@@ -125,10 +125,10 @@ namespace TORDABEX.Common.Entities
                     Globals.IncludeError($"El parámetro @{p.Key} no puede hacer referencia a un directorio superior.", result);
                     outsidepath = true;
                 }
-                int Repeatances = parameters.Count(x => x.Key == p.Key);
-                if (Repeatances > 1)
+                int count = parameters.Count(x => x.Key == p.Key);
+                if (count > 1)
                 {
-                    Globals.IncludeError($"El parámetro @{p.Key} esta replicado {Repeatances} veces.", result);
+                    Globals.IncludeError($"El parámetro @{p.Key} esta replicado {count} veces.", result);
                 }
 
                 if (theconnstr.Contains("@" + p.Key))
@@ -142,23 +142,23 @@ namespace TORDABEX.Common.Entities
             }
 
             // Establecer la forma en que se obtendrá la información desde el origen de datos configurado.
-            string __localfile = (theconnstr + "\\" + therouter).Trim('/').Replace('/', '\\');
+            string localFile = (theconnstr + "\\" + therouter).Trim('/').Replace('/', '\\');
 
             if (outsidepath)
             {
-                return new System.IO.FileInfo(__localfile);
+                return new System.IO.FileInfo(localFile);
             }
 
             // Comprobar si el origen de datos existe.
-            if (mustexistfile && !System.IO.File.Exists(__localfile))
+            if (mustexistfile && !System.IO.File.Exists(localFile))
             {
-                Globals.IncludeError("El archivo " + __localfile + " no existe.", result);
+                Globals.IncludeError("El archivo " + localFile + " no existe.", result);
             }
-            else if (!mustexistfile && !System.IO.File.Exists(__localfile))
+            else if (!mustexistfile && !System.IO.File.Exists(localFile))
             {
                 try
                 {
-                    System.IO.File.WriteAllText(__localfile, "");
+                    System.IO.File.WriteAllText(localFile, "");
                 }
                 catch (Exception ex)
                 {
@@ -166,7 +166,7 @@ namespace TORDABEX.Common.Entities
                 }
             }
 
-            return new System.IO.FileInfo(__localfile);
+            return new System.IO.FileInfo(localFile);
         }
 
         private static bool HasParentSegment(string value)
@@ -200,7 +200,7 @@ namespace TORDABEX.Common.Entities
             try
             {
                 Globals.LoadSnippetsFromFile(this.ParserFile);
-                Yield = true;
+                SnippetsLoaded = true;
 
                 input.Add("this", this);
                 input.Add("parameters", parameters);
@@ -218,7 +218,7 @@ namespace TORDABEX.Common.Entities
 
                 dynamic data = result.Get("data", (object)"");
 
-                if ((data == null))
+                if (data == null)
                 {
                     return false;
                 }

@@ -50,7 +50,7 @@ namespace TORDABEX.Common.VideoAndPhoto
         /// Waits until the recorder holds the whole clip (posAlarm and the safety margin after the
         /// alarm), writes it to the video file and calls finishedCallback.
         /// </summary>
-        public override bool CreateVideo(AlarmNotification alarmNotification, string path, string videoFileName, string videoFullNameName, FILE_TYPE videoExportFileType, Action<AlarmNotification> finishedCallback)
+        public override bool CreateVideo(AlarmNotification alarmNotification, string path, string videoFileName, string videoFullName, FILE_TYPE videoExportFileType, Action<AlarmNotification> finishedCallback)
         {
             DateTime alarmTime = alarmNotification.SourceSystemTimeStamp.ToUniversalTime();
             TimeSpan wait = alarmTime + _posAlarm + _safetyMarginToDownloadVideoFromRecorder - DateTime.UtcNow;
@@ -64,7 +64,7 @@ namespace TORDABEX.Common.VideoAndPhoto
                     client.DownloadFile(RecorderUrl("clip", alarmNotification.SourceName)
                         + "&from=" + Uri.EscapeDataString((alarmTime - _preAlarm).ToString("o"))
                         + "&to=" + Uri.EscapeDataString((alarmTime + _posAlarm).ToString("o"))
-                        + "&format=" + videoExportFileType, videoFullNameName);
+                        + "&format=" + videoExportFileType, videoFullName);
                 }
             }
             catch (Exception ex)

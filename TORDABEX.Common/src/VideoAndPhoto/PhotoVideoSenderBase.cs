@@ -45,7 +45,7 @@ namespace TORDABEX.Common.VideoAndPhoto
             _attemptsToGetPhoto = attemptsToGetPhoto;
             // The setting arrives in milliseconds and is stored as a TimeSpan so it can be passed
             // straight to the 2nd and 3rd photo sources.
-            _delayTotTryAgainToGetPhoto = TimeSpan.FromMilliseconds(millisecondsToTryAgainToGetPhoto);
+            _delayToTryAgainToGetPhoto = TimeSpan.FromMilliseconds(millisecondsToTryAgainToGetPhoto);
 
             _sendVideo = sendVideo;
             _folderToSaveVideos = folderToSaveVideos;
@@ -167,7 +167,7 @@ namespace TORDABEX.Common.VideoAndPhoto
         {
             bool sent = false;
             object sentLock = new object();
-            bool photoTaked = false;
+            bool photoTaken = false;
             string messageTemp = "<unassigned>";
 
             // take photo task begins
@@ -177,19 +177,19 @@ namespace TORDABEX.Common.VideoAndPhoto
                 // per instance.
                 bool tryAgain = AppSettingsFile.FromAssembly<PhotoVideoSenderBase>().TryToTakePhotoAgainIfFirstAttemptFails;
                 // 1st try
-                photoTaked = TryTakePhoto(alarmNotification, 1, out messageTemp, photoFullName);
+                photoTaken = TryTakePhoto(alarmNotification, 1, out messageTemp, photoFullName);
                 // 2nd try with more attempts
-                if (!photoTaked && tryAgain)
+                if (!photoTaken && tryAgain)
                 {
-                    photoTaked = TryTakePhoto(alarmNotification, MaxAttemptsToTakePhoto, out messageTemp, photoFullName);
+                    photoTaken = TryTakePhoto(alarmNotification, MaxAttemptsToTakePhoto, out messageTemp, photoFullName);
                 }
 
-                // This is the same as "!sent || photoTaked". If the timeout task already sent the
+                // This is the same as "!sent || photoTaken". If the timeout task already sent the
                 // alarm without a photo and a photo arrives later, the alarm is enqueued a second
                 // time, now with the photo.
                 lock (sentLock)
                 {
-                    if (!sent || (sent && photoTaked))
+                    if (!sent || (sent && photoTaken))
                     {
                         _interprocessCommunicator.EnqueueAlarm(alarmNotification);
 
@@ -228,7 +228,7 @@ namespace TORDABEX.Common.VideoAndPhoto
             });
 
             tPhotoTask.Wait();
-            return photoTaked;
+            return photoTaken;
         }
 
         /// <summary>
@@ -339,7 +339,7 @@ namespace TORDABEX.Common.VideoAndPhoto
 
             LogError(preMessage + "There is no attached photo, looking for source.");
             // attempt 2 - primary source
-            ok = TakePhotoFrom_2ndSource(alarmNotification, _attemptsToGetPhoto, _delayTotTryAgainToGetPhoto, out image);
+            ok = TakePhotoFrom_2ndSource(alarmNotification, _attemptsToGetPhoto, _delayToTryAgainToGetPhoto, out image);
             if (ok)
             {
                 errorMessage = preMessage + "Photo taken from primary source.";
@@ -349,7 +349,7 @@ namespace TORDABEX.Common.VideoAndPhoto
 
             LogError(preMessage + "Primary source has no photo or it isn't a camera, looking for related sources.");
             // attempt 3 - related sources like partition, mappings, video layout grid, etc
-            ok = TakePhotoFrom_3rdSource(alarmNotification, _attemptsToGetPhoto, _delayTotTryAgainToGetPhoto, out image);
+            ok = TakePhotoFrom_3rdSource(alarmNotification, _attemptsToGetPhoto, _delayToTryAgainToGetPhoto, out image);
             if (ok)
             {
                 errorMessage = preMessage + "Photo taken from related source.";
@@ -550,17 +550,17 @@ namespace TORDABEX.Common.VideoAndPhoto
         /// <param name="message">Custom message.</param>
         protected virtual void LogException(Exception ex, string message = null)
         {
-            string fulMessage;
+            string fullMessage;
             // Without a custom message, only the exception type and text are logged.
             if (string.IsNullOrEmpty(message))
             {
-                fulMessage = string.Format("{0}: {1}", ex.GetType(), ex.Message);
+                fullMessage = string.Format("{0}: {1}", ex.GetType(), ex.Message);
             }
             else
             {
-                fulMessage = string.Format("{0} - {1}: {2}", message, ex.GetType(), ex.Message);
+                fullMessage = string.Format("{0} - {1}: {2}", message, ex.GetType(), ex.Message);
             }
-            Utils.Log.Logger.LogException(GetType(), fulMessage, ex);
+            Utils.Log.Logger.LogException(GetType(), fullMessage, ex);
         }
         #endregion
 
@@ -598,7 +598,7 @@ namespace TORDABEX.Common.VideoAndPhoto
         protected string _accountNumber;
         private string _folderToSavePhotos;
         private int _attemptsToGetPhoto;
-        private TimeSpan _delayTotTryAgainToGetPhoto;
+        private TimeSpan _delayToTryAgainToGetPhoto;
         private TimeSpan _timeoutToSendAlarm;
 
         protected string _folderToSaveVideos;
@@ -627,7 +627,7 @@ namespace TORDABEX.Common.VideoAndPhoto
         public abstract bool TakePhotoFrom_2ndSource(AlarmNotification alarmNotification, int attempts, TimeSpan delay, out byte[] image);
         public abstract bool TakePhotoFrom_3rdSource(AlarmNotification alarmNotification, int attempts, TimeSpan delay, out byte[] image);
 
-        public abstract bool CreateVideo(AlarmNotification alarmNotification, string path, string videoFileName, string videoFullNameName, FILE_TYPE videoExportFileType, Action<AlarmNotification> finishedCallback);
+        public abstract bool CreateVideo(AlarmNotification alarmNotification, string path, string videoFileName, string videoFullName, FILE_TYPE videoExportFileType, Action<AlarmNotification> finishedCallback);
 
         public virtual void DumpLog()
         {

@@ -16,7 +16,7 @@ namespace TORDABEX.DetNov
     public class ModBusInstance
     {
         private const int RegisterCount = 28;
-        private const int KeyRegister = 12;
+        public const int KeyRegister = 12;
         private const byte UnitId = 1;
         private const int TimeoutMilliseconds = 3000;
         private TcpClient _client;

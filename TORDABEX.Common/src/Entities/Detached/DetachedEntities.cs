@@ -341,13 +341,11 @@ namespace TORDABEX.Common.Entities.Detached
             if (Name == name) return this;
 
             // Returns the target itself, however deep in a child's branch it is found.
-            var cm = Commitings
+            return Commitings
                 .Select(c => c.Me.FindAction(name, stack))
                 .Where(a => a != null)
                 .FirstOrDefault()
                 ;
-
-            return cm;
         }
     }
 
@@ -443,11 +441,11 @@ namespace TORDABEX.Common.Entities.Detached
         /// Checks the root action first, then searches its descendants; returns null when no action
         /// has that name.
         /// </summary>
-        internal ElegibleAction GetAction(string v)
+        internal ElegibleAction GetAction(string name)
         {
-            if (Action.Name == v) return Action;
+            if (Action.Name == name) return Action;
 
-            return Action.FindAction(v, new List<string>());
+            return Action.FindAction(name, new List<string>());
         }
     }
 

@@ -84,25 +84,25 @@ namespace TORDABEX.DataLogic
             otherdata.Add("Peso", 70);
 
             List<object> hijos = new List<object>();
-            Generic otherdata_chicos = new Generic();
-            otherdata_chicos.Add("Nombre", "Juanito");
-            otherdata_chicos.Add("Apellidos", "Pérez López");
-            Generic otherdata_chicos2 = new Generic();
-            otherdata_chicos2.Add("Altura", 70);
-            otherdata_chicos2.Add("Peso", 7);
-            otherdata_chicos2.Add("Hijos", new List<object>());
-            otherdata_chicos.Add("Otros datos", otherdata_chicos2);
-            hijos.Add(otherdata_chicos);
+            Generic juanito = new Generic();
+            juanito.Add("Nombre", "Juanito");
+            juanito.Add("Apellidos", "Pérez López");
+            Generic juanitoOtherData = new Generic();
+            juanitoOtherData.Add("Altura", 70);
+            juanitoOtherData.Add("Peso", 7);
+            juanitoOtherData.Add("Hijos", new List<object>());
+            juanito.Add("Otros datos", juanitoOtherData);
+            hijos.Add(juanito);
 
-            Generic otherdata_chicos3 = new Generic();
-            otherdata_chicos3.Add("Nombre", "Ana");
-            otherdata_chicos3.Add("Apellidos", "Pérez López");
-            Generic otherdata_chicos4 = new Generic();
-            otherdata_chicos4.Add("Altura", 90);
-            otherdata_chicos4.Add("Peso", 12);
-            otherdata_chicos4.Add("Hijos", new List<object>());
-            otherdata_chicos3.Add("Otros datos", otherdata_chicos4);
-            hijos.Add(otherdata_chicos3);
+            Generic ana = new Generic();
+            ana.Add("Nombre", "Ana");
+            ana.Add("Apellidos", "Pérez López");
+            Generic anaOtherData = new Generic();
+            anaOtherData.Add("Altura", 90);
+            anaOtherData.Add("Peso", 12);
+            anaOtherData.Add("Hijos", new List<object>());
+            ana.Add("Otros datos", anaOtherData);
+            hijos.Add(ana);
 
 
             otherdata.Add("Hijos", hijos);

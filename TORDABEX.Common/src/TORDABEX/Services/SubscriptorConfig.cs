@@ -27,9 +27,8 @@ namespace TORDABEX.Services
                 tcpBinding.OpenTimeout = new TimeSpan(0, 1, 0);
                 tcpBinding.ReceiveTimeout = new TimeSpan(0, 1, 0);
                 tcpBinding.SendTimeout = new TimeSpan(0, 1, 0);
-                // 2147483647 is Int32.MaxValue, the largest size these settings take.
-                tcpBinding.MaxBufferPoolSize = 2147483647;
-                tcpBinding.MaxReceivedMessageSize = 2147483647;
+                tcpBinding.MaxBufferPoolSize = Int32.MaxValue;
+                tcpBinding.MaxReceivedMessageSize = Int32.MaxValue;
                 tcpBindingSection.Bindings.Add(tcpBinding);
             }
             System.ServiceModel.Configuration.ChannelEndpointElementCollection endPoints = srvSectionGroup.Client.Endpoints;

@@ -428,7 +428,7 @@ namespace TORDABEX.DetNovMonitor.Background
                 {
                     // Records 0 and 12 never produce notifications; record 0 is only read above to
                     // size the zone range.
-                    if (itm.RecordNumber == 0 || itm.RecordNumber == 12) continue;
+                    if (itm.RecordNumber == 0 || itm.RecordNumber == ModBusInstance.KeyRegister) continue;
                     // Zone records are numbered from 15 upward, so a zone record whose offset from
                     // 15 exceeds the configured zone count is skipped. Example: with ZoneNumber 4,
                     // record 19 is kept and record 20 is dropped.
@@ -523,14 +523,13 @@ namespace TORDABEX.DetNovMonitor.Background
         {
             // The item is looked up again by kind and FQID so its current address and port are
             // read at send time.
-            Item item = Configuration.Instance.GetItemsByKind(fqid.Kind).Where(i => i.FQID == fqid).FirstOrDefault();
-            if (item == null)
+            Item DetNovDevice = Configuration.Instance.GetItemsByKind(fqid.Kind).Where(i => i.FQID == fqid).FirstOrDefault();
+            if (DetNovDevice == null)
             {
                 EnvironmentManager.Instance.Log(false, LOCATION, $"Item not found FQID: {fqid.ToString()}");
                 return false;
             }
 
-            Item DetNovDevice = item;
             string ipaddr = DetNovDevice.GetProperty(DetNovSettingsKey.IPAddress, "192.168.1.100");
             string portscan = DetNovDevice.GetProperty(DetNovSettingsKey.Port, "80");
             ModBusInstance mbc = new ModBusInstance();
